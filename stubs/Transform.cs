@@ -1,0 +1,78 @@
+// Stand-in for the Unity engine: Transform (hierarchy, local values, world values composed from the parents).
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Transform : Component, IEnumerable
+    {
+        internal Vector3 lp = Vector3.zero;
+        internal Quaternion lr = Quaternion.identity;
+        internal Vector3 ls = Vector3.one;
+        internal Transform parentT;
+        internal readonly List<Transform> children = new List<Transform>();
+
+        public Transform parent { get => parentT; set => SetParent(value, true); }
+        public void SetParent(Transform p) => SetParent(p, true);
+        public void SetParent(Transform p, bool worldPositionStays)
+        {
+            if (ReferenceEquals(p, parentT)) return;
+            Vector3 wp = position, ws = lossyScale; Quaternion wr = rotation;
+            if (parentT != null) parentT.children.Remove(this); else Engine.roots.Remove(gameObject);
+            parentT = p;
+            if (p != null) p.children.Add(this); else Engine.roots.Add(gameObject);
+            if (worldPositionStays)
+            {
+                position = wp; rotation = wr;
+                localScale = p == null ? ws : Div(ws, p.lossyScale);
+            }
+            Engine.ActivationChanged(gameObject);
+        }
+
+        public int childCount => children.Count;
+        public Transform GetChild(int index) => children[index];
+        public int GetSiblingIndex() => parentT != null ? parentT.children.IndexOf(this) : 0;
+        public Transform Find(string n)
+        {
+            Transform t = this;
+            foreach (var part in n.Split('/'))
+            {
+                Transform next = null;
+                foreach (var c in t.children) if (c.name == part) { next = c; break; }
+                if (next == null) return null;
+                t = next;
+            }
+            return t;
+        }
+        public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
+        public Transform root { get { Transform t = this; while (t.parentT != null) t = t.parentT; return t; } }
+
+        public Vector3 localPosition { get => lp; set => lp = value; }
+        public Quaternion localRotation { get => lr; set => lr = value; }
+        public Vector3 localScale { get => ls; set => ls = value; }
+        public Vector3 localEulerAngles { get => lr.eulerAngles; set => lr = Quaternion.Euler(value); }
+
+        public Vector3 position
+        {
+            get => parentT == null ? lp : parentT.position + parentT.rotation * Vector3.Scale(parentT.lossyScale, lp);
+            set => lp = parentT == null ? value : Div(Quaternion.Inverse(parentT.rotation) * (value - parentT.position), parentT.lossyScale);
+        }
+        public Quaternion rotation
+        {
+            get => parentT == null ? lr : parentT.rotation * lr;
+            set => lr = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value;
+        }
+        public Vector3 lossyScale => parentT == null ? ls : Vector3.Scale(parentT.lossyScale, ls);
+        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+        public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
+        public Vector3 right => rotation * Vector3.right;
+        public Vector3 up => rotation * Vector3.up;
+
+        public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
+        public Vector3 InverseTransformPoint(Vector3 p) => Div(Quaternion.Inverse(rotation) * (p - position), lossyScale);
+        public void LookAt(Vector3 target) { if (target != position) rotation = Quaternion.LookRotation(target - position); }
+        public void LookAt(Transform target) => LookAt(target.position);
+
+        static Vector3 Div(Vector3 a, Vector3 b) => new Vector3(b.x != 0 ? a.x / b.x : 0, b.y != 0 ? a.y / b.y : 0, b.z != 0 ? a.z / b.z : 0);
+    }
+}
