@@ -23,7 +23,6 @@ namespace UnityEngine
             roots.Clear(); coroutines.Clear(); posted.Clear(); pendingDestroy.Clear();
             now = 0; frame = 0; playing = false;
             Time.fixedDeltaTime = 0.02f;
-            Random.rng = new System.Random();
             Object.ResetIds();
             DG.Tweening.DOTween.Clear();
             Input.Reset();

@@ -1,0 +1,25 @@
+using System.IO;
+using StoreBilling;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Starts the game as the host does, with its save in a fresh temporary folder.
+public static class TestGame
+{
+	public static Host Start(GameManager.GameMode mode = GameManager.GameMode.BattleRoyale, string saveFolder = null)
+	{
+		if (saveFolder == null)
+		{
+			saveFolder = Path.Combine(Path.GetTempPath(), "spinner-tests", Path.GetRandomFileName());
+			Directory.CreateDirectory(saveFolder);
+		}
+		Application.persistentDataPath = saveFolder;
+		Random.InitState(7);
+		BillingClient.Reset();
+		AndroidHostActivity.videoReady = true;
+		AndroidHostActivity.calls.Clear();
+		return new Host(mode);
+	}
+}
