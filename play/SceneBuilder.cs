@@ -448,6 +448,7 @@ public static class SceneBuilder
 
 		// daily bonus (VIP), level up
 		m.dailyBonusBackground = Canvas("DailyBonusCanvas");
+		m.showDailyBonus = true;
 		m.dailyBonusPopUp = Panel("dailyBonusPopUp", m.dailyBonusBackground.transform, true, 0, -1500);
 		Txt("daily_title", m.dailyBonusPopUp.transform, "Daily Bonus +1000");
 		Btn("OnDailyBonusConnectButtonPressed", m.dailyBonusPopUp.transform, "Collect", m.OnDailyBonusConnectButtonPressed);

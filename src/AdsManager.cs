@@ -53,15 +53,6 @@ public class AdsManager : Singleton<AdsManager>
 	public void OnRewardedVideoWatched(string result)
 	{
 		Debug.Log("AdsManager+===========OnRewardedVideoWatched " + result);
-		if (result != "finished")
-		{
-			if (pendingRevive)
-				GrantRevive();
-			else
-				MenuManager.Instance.RewardedButtonOnState();
-			return;
-		}
-
 		MenuManager menu = MenuManager.Instance;
 
 		if (pendingDoubleCoin)

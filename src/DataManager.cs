@@ -20,37 +20,17 @@ public class DataManager : Singleton<DataManager>, IManager
 		playerData = null;
 
 		if (File.Exists(SavePath))
-		{
-			try
-			{
-				playerData = JsonSerializer.Deserialize<PlayerData>(File.ReadAllText(SavePath), jsonOptions);
-			}
-			catch (JsonException e)
-			{
-				Debug.LogError("DataManager: unreadable save, starting a new one: " + e.Message);
-			}
-		}
+			playerData = JsonSerializer.Deserialize<PlayerData>(File.ReadAllText(SavePath), jsonOptions);
 
 		if (playerData == null)
 		{
 			playerData = new PlayerData();
 
-			// A new save owns the first market skin (and any free one) and starts on it.
-			List<SpinnerProduct> products = GameManager.Instance.spinnerMarketList.products;
-			for (int i = 0; i < products.Count; i++)
-			{
-				if (i == 0 || products[i].spinnerType == SpinnerProduct.SpinnerType.free)
-					playerData.unlockedSpinners.Add(products[i].storeID);
-			}
-			if (products.Count > 0)
-				playerData.usedSpinners.Add(products[0].storeID);
+			// A new save owns the first market skin and starts on it.
+			string first = GameManager.Instance.spinnerMarketList.products[0].storeID;
+			playerData.unlockedSpinners.Add(first);
+			playerData.usedSpinners.Add(first);
 		}
-
-		if (playerData.unlockedSpinners == null) playerData.unlockedSpinners = new List<string>();
-		if (playerData.usedSpinners == null) playerData.usedSpinners = new List<string>();
-		if (playerData.rewardedSkus == null) playerData.rewardedSkus = new List<string>();
-		if (playerData.rewardedCounts == null) playerData.rewardedCounts = new List<int>();
-		if (playerData.tournament == null) playerData.tournament = new TournamentData();
 
 		Save();
 	}
