@@ -13,12 +13,6 @@ public class LocalizationManager : Singleton<LocalizationManager>
 		strings.Clear();
 
 		TextAsset asset = Resources.Load("Localization") as TextAsset;
-		if (asset == null)
-		{
-			Debug.LogError("Localization resource not found");
-			return;
-		}
-
 		foreach (string rawLine in asset.text.Split('\n'))
 		{
 			string line = rawLine.TrimEnd('\r');

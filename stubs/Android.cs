@@ -6,13 +6,9 @@ namespace UnityEngine
 {
     public class AndroidJavaObject
     {
-        public T Call<T>(string methodName, params object[] args) => As<T>(AndroidHostActivity.Call(methodName, args));
-
         public void Call(string methodName, params object[] args) => AndroidHostActivity.Call(methodName, args);
 
         public T CallStatic<T>(string methodName, params object[] args) => As<T>(AndroidHostActivity.Call(methodName, args));
-
-        public void CallStatic(string methodName, params object[] args) => AndroidHostActivity.Call(methodName, args);
 
         static T As<T>(object value) => value is T t ? t : default;
     }

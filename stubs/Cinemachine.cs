@@ -8,7 +8,6 @@ namespace Cinemachine
     public class CinemachineVirtualCamera : MonoBehaviour
     {
         public Transform Follow;
-        public Transform LookAt;
         public List<CinemachineComponentBase> components = new List<CinemachineComponentBase>();
 
         public T GetCinemachineComponent<T>() where T : CinemachineComponentBase

@@ -154,8 +154,8 @@ namespace DG.Tweening
         public static T SetEase<T>(this T t, Ease ease) where T : Tween { t.ease = ease; return t; }
         public static T SetDelay<T>(this T t, float delay) where T : Tween { t.delay = delay; return t; }
         public static T SetId<T>(this T t, object id) where T : Tween { t.id = id; return t; }
-        public static T SetRelative<T>(this T t, bool isRelative = true) where T : Tween { t.relative = isRelative; return t; }
-        public static T SetLoops<T>(this T t, int loops, LoopType loopType = LoopType.Restart) where T : Tween
+        public static T SetRelative<T>(this T t, bool isRelative) where T : Tween { t.relative = isRelative; return t; }
+        public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween
         {
             t.loops = loops == 0 ? 1 : loops; t.loopType = loopType; return t;
         }
@@ -191,7 +191,7 @@ namespace DG.Tweening
         }
 
         // Swings the local euler angles around their start by punch, fading out, and ends back at the start.
-        public static TweenerCore<Vector3> DOPunchRotation(this Transform t, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1)
+        public static TweenerCore<Vector3> DOPunchRotation(this Transform t, Vector3 punch, float duration, int vibrato, float elasticity)
         {
             return DOTween.Add(t, () => t.localEulerAngles, v => t.localEulerAngles = v, punch, duration, (a, b, p) =>
             {

@@ -23,7 +23,6 @@ namespace UnityEngine
             roots.Clear(); coroutines.Clear(); posted.Clear(); pendingDestroy.Clear();
             now = 0; frame = 0; playing = false;
             Time.fixedDeltaTime = 0.02f;
-            Object.ResetIds();
             DG.Tweening.DOTween.Clear();
             Input.Reset();
         }
@@ -167,7 +166,6 @@ namespace UnityEngine
         public static float time => (float)Engine.now;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float deltaTime => fixedDeltaTime;   // one fixed step per frame, so the same inside FixedUpdate and Update
-        public static int frameCount => Engine.frame;
     }
 
     // Script messages (public or private, no parameters), cached per type.

@@ -14,12 +14,7 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, typeof(Transform), true) { }
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (var t in components) AddComponent(t);
-        }
         internal GameObject(string name, Type transformType, bool register)
         {
             this.name = name;
@@ -58,7 +53,6 @@ namespace UnityEngine
         public bool CompareTag(string t) => tag == t;
 
         public T GetComponent<T>() { foreach (var c in components) if (c is T t) return t; return default; }
-        public Component GetComponent(Type type) { foreach (var c in components) if (type.IsInstanceOfType(c)) return c; return null; }
         public T[] GetComponents<T>() { var l = new List<T>(); foreach (var c in components) if (c is T t) l.Add(t); return l.ToArray(); }
 
         // Self first, then children depth-first; inactive objects skipped unless includeInactive.
@@ -90,13 +84,6 @@ namespace UnityEngine
             foreach (var ch in g.transform.children)
                 if (inc || ch.gameObject.activeSelfField) Collect(ch.gameObject, inc, list);
         }
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = transform; t != null; t = t.parentT)
-                if (t.gameObject.activeInHierarchy) { var c = t.gameObject.GetComponent<T>(); if (c != null) return c; }
-            return default;
-        }
-
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type type)
         {
@@ -125,15 +112,9 @@ namespace UnityEngine
             foreach (var go in Engine.SceneObjects(true)) if (go.name == name) return go;
             return null;
         }
-        public static GameObject FindWithTag(string tag)
-        {
-            foreach (var go in Engine.SceneObjects(true)) if (go.tag == tag) return go;
-            return null;
-        }
-        public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
 
         // Calls the method of that name (public or not) on every component that has one; exceptions are logged.
-        public void SendMessage(string methodName, object value = null)
+        public void SendMessage(string methodName, object value)
         {
             if (!activeInHierarchy) return;
             bool received = false;
@@ -155,23 +136,16 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         internal bool awoken, started;
         public Transform transform => gameObject.transform;
-        public override string name { get => gameObject?.name; set => gameObject.name = value; }
-        public string tag { get => gameObject.tag; set => gameObject.tag = value; }
+        public override string name => gameObject?.name;
         public bool CompareTag(string t) => gameObject.tag == t;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => gameObject.GetComponent(type);
-        public T[] GetComponents<T>() => gameObject.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
-        public void SendMessage(string methodName, object value = null) => gameObject.SendMessage(methodName, value);
     }
 
     public class Behaviour : Component
     {
         internal bool enabledField = true;
-        public bool enabled { get => enabledField; set => enabledField = value; }
-        public bool isActiveAndEnabled => enabledField && gameObject.activeInHierarchy;
+        public bool enabled => enabledField;
     }
 
     public class MonoBehaviour : Behaviour
@@ -189,15 +163,6 @@ namespace UnityEngine
             Engine.StepCoroutine(co);
             if (!co.done) Engine.coroutines.Add(co);
             return co;
-        }
-        public void StopCoroutine(Coroutine co) { if (co != null) co.done = true; }
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (var co in Engine.coroutines) if (co.owner == this && co.routine == routine) co.done = true;
-        }
-        public void StopAllCoroutines()
-        {
-            foreach (var co in Engine.coroutines) if (ReferenceEquals(co.owner, this)) co.done = true;
         }
     }
 

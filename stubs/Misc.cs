@@ -1,11 +1,10 @@
-// Stand-in for the Unity engine: application, quality settings, resources, assets, renderers, particles, JSON.
+// Stand-in for the Unity engine: application, quality settings, resources, assets, renderers, particles.
 using System;
 using System.IO;
-using System.Text.Json;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { OSXEditor, WindowsEditor, IPhonePlayer, Android, LinuxEditor }
+    public enum RuntimePlatform { IPhonePlayer, Android }
 
     public static class Application
     {
@@ -68,21 +67,9 @@ namespace UnityEngine
         public Sprite(string name) { this.name = name; }
     }
 
-    public class Texture : Object
-    {
-        public int width = 1;
-        public int height = 1;
-    }
-
-    public class Texture2D : Texture
-    {
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
-    }
-
     public class Material : Object
     {
         public Color color = Color.white;
-        public Texture mainTexture;
         public Vector2 mainTextureScale = Vector2.one;
         public Vector2 mainTextureOffset = Vector2.zero;
 
@@ -92,7 +79,6 @@ namespace UnityEngine
         {
             name = source.name;
             color = source.color;
-            mainTexture = source.mainTexture;
             mainTextureScale = source.mainTextureScale;
             mainTextureOffset = source.mainTextureOffset;
         }
@@ -102,16 +88,12 @@ namespace UnityEngine
         {
             if (property == "_Color") color = value;
         }
-
-        public Color GetColor(string property) => color;
     }
 
     public class Renderer : Component
     {
         public bool enabled = true;
         public Material material;
-
-        public Material sharedMaterial { get => material; set => material = value; }
     }
 
     public class MeshRenderer : Renderer { }
@@ -121,15 +103,14 @@ namespace UnityEngine
     public class TextMesh : Component
     {
         public string text = "";
-        public Color color = Color.white;
     }
 
     public class ParticleSystem : Component
     {
         public bool isPlaying { get; private set; }
-        public Color startColor = Color.white;
+        public Color startColor;
 
-        public MainModule main => new MainModule(this);
+        public MainModule main => new MainModule { system = this };
 
         public void Play() => isPlaying = true;
 
@@ -137,24 +118,9 @@ namespace UnityEngine
 
         public struct MainModule
         {
-            readonly ParticleSystem system;
-
-            public MainModule(ParticleSystem system) { this.system = system; }
-
-            public Color startColor { get => system.startColor; set => system.startColor = value; }
+            internal ParticleSystem system;
+            public Color startColor { set { system.startColor = value; } }
         }
-    }
-
-    // Like Unity's: the public fields of [Serializable] classes.
-    public static class JsonUtility
-    {
-        static readonly JsonSerializerOptions plain = new JsonSerializerOptions { IncludeFields = true };
-        static readonly JsonSerializerOptions pretty = new JsonSerializerOptions { IncludeFields = true, WriteIndented = true };
-
-        public static string ToJson(object obj, bool prettyPrint = false) =>
-            obj == null ? "" : JsonSerializer.Serialize(obj, obj.GetType(), prettyPrint ? pretty : plain);
-
-        public static T FromJson<T>(string json) => JsonSerializer.Deserialize<T>(json, plain);
     }
 }
 

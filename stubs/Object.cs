@@ -9,15 +9,10 @@ namespace UnityEngine
 {
     public class Object
     {
-        static int nextId;
-        internal int instanceId = ++nextId;
         internal bool destroyed;
         string objName = "";
 
         public virtual string name { get => objName; set => objName = value; }
-        public int GetInstanceID() => instanceId;
-        internal static int NewId() => ++nextId;
-        internal static void ResetIds() { nextId = 0; }
 
         static bool IsNull(Object o) => ReferenceEquals(o, null) || o.destroyed;
         public static bool operator ==(Object a, Object b)
@@ -32,11 +27,6 @@ namespace UnityEngine
         public override string ToString() => name + " (" + GetType().FullName + ")";
 
         // ---- Instantiate ----
-        public static Object Instantiate(Object original) => Cloner.Instantiate(original, null, false, default, default);
-        public static Object Instantiate(Object original, Transform parent) => Cloner.Instantiate(original, parent, false, default, default);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Cloner.Instantiate(original, null, true, position, rotation);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Cloner.Instantiate(original, parent, true, position, rotation);
-        public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Instantiate(original, null, false, default, default);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Instantiate(original, parent, false, default, default);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Cloner.Instantiate(original, null, true, position, rotation);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Cloner.Instantiate(original, parent, true, position, rotation);
@@ -83,21 +73,16 @@ namespace UnityEngine
         }
     }
 
-    public struct LayerMask
-    {
-        public int value;
-        public static implicit operator int(LayerMask m) => m.value;
-        public static implicit operator LayerMask(int v) => new LayerMask { value = v };
-    }
+    public struct LayerMask { }
 
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public class HeaderAttribute : Attribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
+    public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
     [AttributeUsage(AttributeTargets.Field)]
     public class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public class SpaceAttribute : Attribute { public readonly float height; public SpaceAttribute() { height = 8; } public SpaceAttribute(float height) { this.height = height; } }
+    public class SpaceAttribute : Attribute { public SpaceAttribute(float height) { } }
     [AttributeUsage(AttributeTargets.Field)]
-    public class RangeAttribute : Attribute { public readonly float min, max; public RangeAttribute(float min, float max) { this.min = min; this.max = max; } }
+    public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
 
     // Deep clone for Instantiate: objects inside the original hierarchy map to their counterparts.
     static class Cloner
@@ -128,7 +113,7 @@ namespace UnityEngine
             {
                 if (original is Material m) return new Material(m);
                 var copy = (Object)RuntimeHelpers.GetUninitializedObject(original.GetType());
-                copy.instanceId = Object.NewId(); copy.name = original.name + "(Clone)";
+                copy.name = original.name + "(Clone)";
                 map[original] = copy;
                 foreach (var fi in Fields(original.GetType(), true)) fi.SetValue(copy, Map(fi.GetValue(original), map));
                 return copy;
