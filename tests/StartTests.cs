@@ -13,6 +13,12 @@ public class StartTests
 		Assert.Contains("play_button: 开始", show);
 		Assert.Contains("skins_button: 皮肤", show);
 		Assert.Contains("coins: 0", show);
+		Assert.Contains("crowns: 0", show);
+		Assert.Contains("wins: 0", show);
+		Assert.Contains("level: <size=75>1</size>", show);
+		// The first skin is owned: no store info, Play free.
+		Assert.False(host.scene.menu.storeInfoHolder.activeSelf);
+		Assert.True(host.scene.menu.playButton.interactable);
 		Assert.DoesNotContain("settings_button", show);
 		Assert.DoesNotContain("tournament_button", show);
 		Assert.Contains("set_unity()", AndroidHostActivity.calls);
