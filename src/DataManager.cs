@@ -42,7 +42,6 @@ public class DataManager : Singleton<DataManager>, IManager
 	}
 
 	public string GetDisplayName() { return playerData.displayName; }
-	public void SetDisplayName(string value) { playerData.displayName = value; Save(); }
 
 	public int GetColorIndex() { return playerData.colorIndex; }
 	public void SetColorIndex(int value) { playerData.colorIndex = value; Save(); }
@@ -74,7 +73,6 @@ public class DataManager : Singleton<DataManager>, IManager
 	public bool GetHasPurchasedRemoveAds() { return playerData.hasPurchasedRemoveAds; }
 	public void SetHasPurchasedRemoveAds(bool value) { playerData.hasPurchasedRemoveAds = value; Save(); }
 
-	public bool GetIsRated() { return playerData.isRated; }
 	public void SetIsRated(bool value) { playerData.isRated = value; Save(); }
 
 	public List<string> GetAllUnlockedSpinners() { return playerData.unlockedSpinners; }

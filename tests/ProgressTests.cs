@@ -189,7 +189,7 @@ public class ProgressTests
 		try
 		{
 			h.Execute("press OpenRateUsPanel");
-			Assert.True(DataManager.Instance.GetIsRated());
+			Assert.True(DataManager.Instance.playerData.isRated);
 			Assert.Contains("[RateUsCanvas]", h.Execute("show"));
 			h.Execute("press OnRateUsButtonPressed");
 			Assert.Contains("[Application] OpenURL https://play.google.com/store/apps/details?id=com.solvovan.spinner", output.ToString());
