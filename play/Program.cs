@@ -61,19 +61,19 @@ public class Host
 			Engine.Step();
 			return "entered " + name + " = " + field.text;
 		}
-		if (!scene.buttons.TryGetValue(name, out Button button))
+		if (!scene.buttons.TryGetValue(name, out List<Button> buttons))
 			return "no button " + name;
-		return Click(button, name);
+		return Click(buttons.Find(b => b.gameObject.activeInHierarchy), name);
 	}
 
+	// A finger reaches only a button that is shown.
 	string Click(Button button, string name)
 	{
-		if (button == null) return name + " is gone";
+		if (button == null || !button.gameObject.activeInHierarchy) return name + " is hidden";
 		if (!button.interactable) return name + " is not interactable";
-		bool hidden = !button.gameObject.activeInHierarchy;
 		Invoke(button.gameObject, () => button.onClick.Invoke());
 		Engine.Step();
-		return "pressed " + name + (hidden ? " (hidden)" : "");
+		return "pressed " + name;
 	}
 
 	// Runs a click as the EventSystem would: the pressed object is selected while its listeners run.

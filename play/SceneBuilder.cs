@@ -9,10 +9,9 @@ using UnityEngine.UI;
 // What the host needs of the built scene.
 public class Scene
 {
-	public GameManager.GameMode mode;
-	public Dictionary<string, Button> buttons = new Dictionary<string, Button>();
+	// Each handler's buttons: `press` taps the one that is shown.
+	public Dictionary<string, List<Button>> buttons = new Dictionary<string, List<Button>>();
 	public Dictionary<string, InputField> inputs = new Dictionary<string, InputField>();
-	public List<GameObject> prefabs = new List<GameObject>();
 	// The UI roots `show` walks, and the objects it prints as panels.
 	public List<GameObject> uiRoots = new List<GameObject>();
 	public HashSet<GameObject> panels = new HashSet<GameObject>();
@@ -35,7 +34,9 @@ public class Lifetime : MonoBehaviour
 	}
 }
 
-// Builds the objects the game's Unity scene holds (GAPS §5): managers, camera, arena, prefabs, UI.
+// Builds the objects the game's Unity scene holds: the start class and managers, cameras, the arena with its
+// spawn points, floor, out trigger, hill and crown position, the prefabs (spinner per skin, crown, effects),
+// the palette, the skin market, and the canvases with every panel, text and button MenuManager uses.
 public static class SceneBuilder
 {
 	static Scene s;
@@ -88,12 +89,13 @@ public static class SceneBuilder
 	// A button with an Image and a Text label named like it; registered under the handler's name.
 	static Button Btn(string handler, Transform parent, string label, Action action, string name = null)
 	{
-		var go = Obj(name ?? handler ?? "button", parent);
+		var go = Obj(name ?? handler, parent);
 		go.AddComponent<Image>();
 		var b = go.AddComponent<Button>();
 		Txt(go.name, go.transform, label);
 		if (action != null) b.onClick.AddListener(() => action());
-		if (handler != null) s.buttons[handler] = b;
+		if (!s.buttons.TryGetValue(handler, out List<Button> list)) s.buttons[handler] = list = new List<Button>();
+		list.Add(b);
 		return b;
 	}
 
@@ -112,7 +114,6 @@ public static class SceneBuilder
 	static GameObject Prefab(GameObject root)
 	{
 		Engine.MakePrefab(root);
-		s.prefabs.Add(root);
 		return root;
 	}
 
@@ -168,7 +169,7 @@ public static class SceneBuilder
 	public static Scene Build(GameManager.GameMode mode)
 	{
 		Engine.Reset();
-		s = new Scene { mode = mode };
+		s = new Scene();
 
 		// ---- prefabs (assets) ----
 		var burst = ParticlePrefab("ParticleBurst", 1);
@@ -223,7 +224,7 @@ public static class SceneBuilder
 		players.rageNuke = rageNuke;
 		players.rageFireTrail = rageFireTrail;
 		var settings = Add<SettingsManager>("SettingsManager", null);
-		settings.use = false;
+		settings.use = true;
 		settings.oponnentCount = 9;
 		settings.defaultCount = 3;
 		settings.aggresiveCount = 3;
@@ -299,15 +300,12 @@ public static class SceneBuilder
 
 		// ---- GameManager ----
 		game.environments = environments;
-		game.hitMesh = Mesh(Obj("hitMesh"), Color.white);
 		game.gameTime = 60;
 		game.playerCount = 9;
 		game.gameMode = mode;
-		game.spinnerPrefab = market.products[0].prefab;
 		game.spinnersPrefab = new List<GameObject>();
 		game.plusOne = plusOne;
 		game.vCam = vcam;
-		game.defaultDistance = 39.93f;
 		game.chunks = chunks;
 		game.crownPrefab = crownPrefab;
 		game.palet = palette;
@@ -396,14 +394,14 @@ public static class SceneBuilder
 		m.zentetraAggresive2Input = Field("ChangeAggresive2Count", zp, m.ChangeAggresive2Count);
 		m.gjgjCenterInput = Field("ChangeCenterCount", zp, m.ChangeCenterCount);
 
-		// new-skin notification (slides down from above)
-		m.notificationPanel = Panel("notificationPanel", menu, false, 0, 250);
+		// new-skin notification (slides down from above) and double coin info (slides in from the left):
+		// each on a canvas of its own that stays open, as they also open while the menu is closed
+		m.notificationPanel = Panel("notificationPanel", Canvas("NotificationCanvas").transform, false, 0, 250);
 		Txt("notification_title", m.notificationPanel.transform, "New Skin Unlocked");
 		m.notificationImage = Img("notificationImage", m.notificationPanel.transform);
 		Btn("OnNotificationButtonPressed", m.notificationPanel.transform, "Equip", m.OnNotificationButtonPressed);
 
-		// double coin info (slides in from the left)
-		m.doubleCoinPanel = Panel("doubleCoinPanel", menu, false, -1150, 0);
+		m.doubleCoinPanel = Panel("doubleCoinPanel", Canvas("DoubleCoinCanvas").transform, false, -1150, 0);
 		m.doubleCoinPanelText = Txt("doubleCoinPanelText", m.doubleCoinPanel.transform, "");
 
 		// skins panel: starts 1450 below the screen and slides up when opened
@@ -411,8 +409,8 @@ public static class SceneBuilder
 		var store = m.storeAlternatePanel.transform;
 		Btn("CloseAlternateStorePanel", store, "Close", m.CloseAlternateStorePanel);
 		// Buttons 1 to 7 of this panel are hidden when it opens: the IAP and ad buttons.
-		Btn(null, store, "VIP", m.OpenPromoCanvas, "store_vip");
-		Btn(null, store, "No Ads", m.OnNoAdsButtonPressed, "store_noads");
+		Btn("OpenPromoCanvas", store, "VIP", m.OpenPromoCanvas, "store_vip");
+		Btn("OnNoAdsButtonPressed", store, "No Ads", m.OnNoAdsButtonPressed, "store_noads");
 		m.store2InfoPanelHolder = Panel("store2InfoPanelHolder", store, false);
 		m.store2InfoPop = Obj("store2InfoPop", m.store2InfoPanelHolder.transform).transform;
 		var pop = m.store2InfoPop;
@@ -424,8 +422,8 @@ public static class SceneBuilder
 		m.tryButtonOnly = Panel("tryButtonOnly", pop);
 		Btn("OnTrySkinRewardedButtonPressed", m.tryButtonOnly.transform, "Try", m.OnTrySkinRewardedButtonPressed, "try_button");
 		m.buyTryButtonsTogether = Panel("buyTryButtonsTogether", pop);
-		Btn(null, m.buyTryButtonsTogether.transform, "Try", m.OnTrySkinRewardedButtonPressed, "try_button2");
-		var buy2 = BuyButton(m, m.buyTryButtonsTogether.transform, null, "buy_button2");
+		Btn("OnTrySkinRewardedButtonPressed", m.buyTryButtonsTogether.transform, "Try", m.OnTrySkinRewardedButtonPressed, "try_button2");
+		var buy2 = BuyButton(m, m.buyTryButtonsTogether.transform, "buy_button2");
 		m.store2InfoDisplay = Panel("store2InfoDisplay", pop);
 		var disp = m.store2InfoDisplay.transform;
 		Txt("to_unlock", disp, "To Unlock");
@@ -434,7 +432,7 @@ public static class SceneBuilder
 		m.store2SpinnerSliderFiller = Img("store2SpinnerSliderFiller", disp);
 		m.store2SpinnerSliderDisplayText = Txt("store2SpinnerSliderDisplayText", disp, "");
 		m.buyButtonOnly = Panel("buyButtonOnly", pop);
-		var buy1 = BuyButton(m, m.buyButtonOnly.transform, "OnBuySkinButtonPressed", "buy_button");
+		var buy1 = BuyButton(m, m.buyButtonOnly.transform, "buy_button");
 		m.store2CoinButtons = new List<Button> { buy1, buy2 };
 		m.store2CoinText = new List<Text> { Label(buy1), Label(buy2) };
 		Btn("RandomSkin", store, "Random", m.RandomSkin);
@@ -442,7 +440,6 @@ public static class SceneBuilder
 		m.store2SkinsSliderText = Txt("store2SkinsSliderText", store, "");
 		m.store2NotifyBubble = Panel("store2NotifyBubble", store, false);
 		Txt("store2NotifyBubble", m.store2NotifyBubble.transform, "!");
-		m.storeInfoPanel = m.store2InfoPanelHolder;
 		m.storeCellHolder = Obj("storeCellHolder", store).transform;
 		m.cellPrefab = CellPrefab();
 
@@ -510,10 +507,10 @@ public static class SceneBuilder
 		m.playerDiesInstantEndKillText = Txt("playerDiesInstantEndKillText", dies, "Kill : 0");
 		var earned2 = Txt("coins_earned", dies, "");
 		var multi2 = Txt("multiplier", dies, "x2");
-		m.playerDiesRewarded = Btn(null, dies, "Claim", m.OnDoubleCoinRewardedButtonPressed, "playerDiesRewarded");
+		m.playerDiesRewarded = Btn("OnDoubleCoinRewardedButtonPressed", dies, "Claim", m.OnDoubleCoinRewardedButtonPressed, "playerDiesRewarded");
 		var shadow2 = Img("shadow", m.playerDiesRewarded.transform);
 		m.playerDiesNoads = Panel("playerDiesNoads", dies, false);
-		Btn(null, dies, "Continue", g.Continue, "continue_button");
+		Btn("Continue", dies, "Continue", g.Continue, "continue_button");
 		m.endGameCoinEarnedTexts = new List<Text> { earned1, earned2 };
 		m.endGameRewardedMultiplierText = new List<Text> { multi1, multi2 };
 		m.rewardedButtonMainImages = new[] { m.endGameRewarded.GetComponent<Image>(), m.playerDiesRewarded.GetComponent<Image>() };
@@ -561,14 +558,14 @@ public static class SceneBuilder
 		Btn("CloseRateUsPanel", m.rateUsPoPUp.transform, "Later", m.CloseRateUsPanel);
 		m.disqualifyCanvas = Canvas("DisqualifyCanvas");
 		Txt("disqualify_title", m.disqualifyCanvas.transform, "Disqualified");
-		m.disqualifyNoads = Btn(null, m.disqualifyCanvas.transform, "No Ads", m.OnNoAdsButtonPressed, "disqualifyNoads").gameObject;
+		m.disqualifyNoads = Btn("OnNoAdsButtonPressed", m.disqualifyCanvas.transform, "No Ads", m.OnNoAdsButtonPressed, "disqualifyNoads").gameObject;
 		Btn("CloseDisqualifyPanel", m.disqualifyCanvas.transform, "Close", m.CloseDisqualifyPanel);
 	}
 
 	// A coin buy button; its label is also one of store2CoinText, so it needs an Image two levels up.
-	static Button BuyButton(MenuManager m, Transform holder, string handler, string name)
+	static Button BuyButton(MenuManager m, Transform holder, string name)
 	{
-		return Btn(handler, holder, "Buy", m.OnBuySkinButtonPressed, name);
+		return Btn("OnBuySkinButtonPressed", holder, "Buy", m.OnBuySkinButtonPressed, name);
 	}
 
 	static GameObject CellPrefab()

@@ -39,18 +39,12 @@ public class Arena : MonoBehaviour
 	{
 		Debug.Log("Arena+===========ChangeTexture");
 
-		if (floorColors.Count == 0)
-			return;
-
 		mesh.material.color = floorColors[Random.Range(0, floorColors.Count)];
 	}
 
 	public void ChangeParts()
 	{
 		Debug.Log("Arena+===========ChangeParts");
-
-		if (parts.Count == 0)
-			return;
 
 		int rnd = Random.Range(0, parts.Count);
 

@@ -17,7 +17,7 @@ public class SpinnerMarketList : ScriptableObject
 	{
 		Debug.Log("SpinnerMarketList+===========BuyProduct " + sku);
 		SpinnerProduct product = products.Find(p => p.storeID == sku);
-		if (product == null || product.spinnerType != SpinnerProduct.SpinnerType.coin || DataManager.Instance.IsSpinnerUnlocked(sku))
+		if (product.spinnerType != SpinnerProduct.SpinnerType.coin || DataManager.Instance.IsSpinnerUnlocked(sku))
 			return;
 
 		int coins = DataManager.Instance.GetCoinCount();

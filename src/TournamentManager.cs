@@ -26,6 +26,6 @@ public class TournamentManager : Singleton<TournamentManager>, IManager
 
 		participatedCount = current.participatedCount;
 
-		tournamentCollectBonusButton.gameObject.SetActive(current.participated && !current.rewardCollected);
+		tournamentCollectBonusButton.gameObject.SetActive(current.participated && !current.finished);
 	}
 }

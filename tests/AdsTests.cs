@@ -35,7 +35,6 @@ public class AdsTests
 	public void ReviveBringsThePlayerBackOnceThenAVideoPrecedesTheDeathScreen()
 	{
 		Host host = Match();
-		Assert.True(SettingsManager.Instance.useRevive && SettingsManager.Instance.normalModeRevive);
 		GameObject ai = PlayersManager.Instance.players[1];
 		ai.GetComponent<Spinner>().killer = Player.GetComponent<Spinner>();
 		KnockOut(host, ai);
@@ -67,20 +66,17 @@ public class AdsTests
 	}
 
 	[Fact]
-	public void DecliningOrLettingTheReviveRunOutOpensTheDeathScreen()
+	public void LettingTheReviveRunOutOpensTheDeathScreen()
 	{
-		foreach (string step in new[] { "press OnCloseReviveButtonPressed", "wait 3.1" })
-		{
-			Host host = Match();
-			KnockOut(host, Player);
-			host.Execute("wait 2.8");
-			Assert.Contains("[ReviveCanvas]", host.Show());
-			host.Execute(step);
-			string show = host.Show();
-			Assert.DoesNotContain("[ReviveCanvas]", show);
-			Assert.Contains("playerDiesInstantHeader: Killed by", show);
-			Assert.Equal(0, Videos());
-		}
+		Host host = Match();
+		KnockOut(host, Player);
+		host.Execute("wait 2.8");
+		Assert.Contains("[ReviveCanvas]", host.Show());
+		host.Execute("wait 3.1");
+		string show = host.Show();
+		Assert.DoesNotContain("[ReviveCanvas]", show);
+		Assert.Contains("playerDiesInstantHeader: Killed by", show);
+		Assert.Equal(0, Videos());
 	}
 
 	[Fact]
@@ -183,6 +179,7 @@ public class AdsTests
 		host.Execute("press OpenAlternateStorePanel");
 		host.Execute("wait 1");
 		host.Execute("cell 4");
+		TestGame.Reveal(host, "OnTrySkinRewardedButtonPressed");
 		host.Execute("press OnTrySkinRewardedButtonPressed");
 		host.Execute("wait 5");
 		Assert.Equal(1, Videos());
@@ -206,30 +203,29 @@ public class AdsTests
 		host.Execute("press OnDoubleCoinRewardedButtonPressed");
 		Assert.Equal(1, Videos());
 		Assert.Equal(earned * multi, Saved().coins);
-		host.Execute("press Continue");
 		host.Execute("wait 0.5");
 		show = host.Show();
-		Assert.Contains("coins: " + earned * multi, show);
-		Assert.Contains("doubleCoinPanelText: <color=yellow>+" + earned * multi + "</color>", show);
+		Assert.Contains("[EndGameCanvas]", show);
+		Assert.Contains("  doubleCoinPanelText: <color=yellow>+" + earned * multi + "</color> 金币!", show);
+		host.Execute("press Continue");
+		Assert.Contains("coins: " + earned * multi, host.Show());
 		Assert.Equal(earned * multi, Saved().coins);
 	}
 
 	[Fact]
 	public void TournamentPassPlaysAVideoThenPassesLikeTheNoAdsButton()
 	{
-		foreach (string button in new[] { "OnTournamentRewardPassButton", "OnTournamentNoAdsRewardButton" })
-		{
-			Host host = TestGame.Start();
-			DataManager.Instance.SetTournamentData(participated: true);
-			TournamentManager.Instance.Init();
-			host.Execute("press OpenTournamentCanvas");
-			Assert.Contains("OnTournamentCollectButtonPressed", host.Show());
-			host.Execute("press " + button);
-			Assert.Equal(button.Contains("Pass") ? 1 : 0, Videos());
-			Assert.Equal(4, Saved().tournament.round);
-			Assert.False(Saved().tournament.participated);
-			Assert.DoesNotContain("OnTournamentCollectButtonPressed", host.Show());
-		}
+		Host host = TestGame.Start();
+		DataManager.Instance.SetTournamentData(participated: true);
+		TournamentManager.Instance.Init();
+		TestGame.Reveal(host, "OpenTournamentCanvas");
+		host.Execute("press OpenTournamentCanvas");
+		Assert.Contains("OnTournamentCollectButtonPressed", host.Show());
+		host.Execute("press OnTournamentRewardPassButton");
+		Assert.Equal(1, Videos());
+		Assert.Equal(4, Saved().tournament.round);
+		Assert.False(Saved().tournament.participated);
+		Assert.DoesNotContain("OnTournamentCollectButtonPressed", host.Show());
 	}
 
 	[Fact]

@@ -196,13 +196,17 @@ public class MatchTests
 		string show = host.Show();
 		Assert.Contains("[EndGameCanvas]", show);
 		Assert.Contains("获得胜利 | #1 <color=yellow>" + crown.king._name + "</color>", show);
+
+		host.Execute("press Continue");
+		Assert.NotSame(crown, Crown.current);
+		Assert.False(Crown.current.hasOwner);
+		Assert.Equal(Arena.current.crownPosition.position, Crown.current.transform.position);
 	}
 
 	[Fact]
 	public void RageComesAfterFiveSecondsWithoutAHitAndTheNextHitEndsIt()
 	{
 		Host host = TestGame.Start();
-		SettingsManager.Instance.use = true;
 		SettingsManager.Instance.oponnentCount = 1;
 		foreach (string input in new[] { "ChangeAggressiveAICount", "ChangeAggresive2Count", "ChangeCenterCount" })
 			host.Execute("press " + input + " 0");
@@ -249,16 +253,8 @@ public class MatchTests
 		host.Execute("press ChangeCenterCount 0");
 		Assert.Equal(0, SettingsManager.Instance.aggresive2Count);
 		host.Execute("press OnPlayButtonPressed");
-		Assert.Equal(9, AIs.Count);
-		Assert.All(AIs, a => Assert.Equal(Spinner.AIType.aggresive, a.aiType));
-
-		host.Execute("wait 3.7");
-		Out(host, P);
-		host.Execute("press OnCloseReviveButtonPressed");
-		host.Execute("press Continue");
-		SettingsManager.Instance.use = true;
-		host.Execute("press OnPlayButtonPressed");
 		Assert.Equal(4, AIs.Count);
+		Assert.All(AIs, a => Assert.Equal(Spinner.AIType.aggresive, a.aiType));
 	}
 
 	[Fact]

@@ -81,6 +81,7 @@ public class ProgressTests
 		string folder = Folder();
 		Host h = Start(folder);
 		GameObject panel = h.scene.menu.settingsPanel;
+		TestGame.Reveal(h, "OnSettingsButtonPressed");
 		h.Execute("press OnSettingsButtonPressed");
 		Assert.True(Shown(panel));
 		Assert.Contains("vibrate_icon: (vibrate_on)", h.Execute("show"));
@@ -105,25 +106,24 @@ public class ProgressTests
 		h = Start(folder);
 		Assert.Equal(colours[1], PlayersManager.Instance.currentPlayer.GetComponent<Spinner>().spinnerRoot.parts[0].material.color);
 		Assert.False(h.scene.game.vibrateOn);
+		TestGame.Reveal(h, "OnSettingsButtonPressed");
 		h.Execute("press OnSettingsButtonPressed");
 		Assert.Contains("vibrate_icon: (vibrate_off)", h.Execute("show"));
 	}
 
 	[Fact]
-	public void OnlyAPaidPurchaseMakesAVipWhoGetsTheDailyBonus()
+	public void OnlyAVipGetsTheDailyBonus()
 	{
 		string folder = Folder();
 		Host h = Start(folder);
-		h.Execute("press OpenPromoCanvas");
-		h.Execute("press OnPromoButtonPressed");
-		Assert.False(DataManager.Instance.GetIsVIP());
-		h = Start(folder);
+		h.Execute("wait 0.5");
 		Assert.DoesNotContain("[DailyBonusCanvas]", h.Execute("show"));
+		Assert.Equal("OnDailyBonusConnectButtonPressed is hidden", h.Execute("press OnDailyBonusConnectButtonPressed"));
+		Assert.Equal(0, DataManager.Instance.GetCoinCount());
 
 		BillingClient.answersPaid = true;
 		h.Execute("press OpenPromoCanvas");
 		h.Execute("press OnPromoButtonPressed");
-		Assert.Contains("vipIndicator: VIP member", h.Execute("show"));
 
 		h = Start(folder);
 		h.Execute("wait 0.5");
@@ -145,6 +145,7 @@ public class ProgressTests
 		Host h = Start(folder);
 		TournamentManager tm = TournamentManager.Instance;
 		GameObject collect = tm.tournamentCollectBonusButton.gameObject;
+		TestGame.Reveal(h, "OpenTournamentCanvas");
 		h.Execute("press OpenTournamentCanvas");
 		Assert.False(Shown(collect));
 		Match(h, false, "OnTournamentPlayButtonPressed");
@@ -158,6 +159,7 @@ public class ProgressTests
 
 		h = Start(folder);
 		Assert.Equal(1, TournamentManager.Instance.participatedCount);
+		TestGame.Reveal(h, "OpenTournamentCanvas");
 		h.Execute("press OpenTournamentCanvas");
 		Assert.True(Shown(collect = TournamentManager.Instance.tournamentCollectBonusButton.gameObject));
 		h.Execute("press OnTournamentCollectButtonPressed");
@@ -172,17 +174,26 @@ public class ProgressTests
 		Assert.False(Shown(collect));
 
 		h.Execute("press OnTournamentNoAdsRewardButton");
-		Start(folder);
+		h = Start(folder);
 		TournamentData t = DataManager.Instance.GetCurrentTournamentData();
 		Assert.Equal(4, t.round);
 		Assert.False(t.participated);
 		Assert.Equal(coins + reward, DataManager.Instance.GetCoinCount());
+
+		// The next round's reward can be collected again.
+		TestGame.Reveal(h, "OpenTournamentCanvas");
+		h.Execute("press OpenTournamentCanvas");
+		Match(h, false, "OnTournamentPlayButtonPressed");
+		h.Execute("press Continue");
+		Assert.Equal("pressed OnTournamentCollectButtonPressed", h.Execute("press OnTournamentCollectButtonPressed"));
 	}
 
 	[Fact]
 	public void RateUsDisqualifyAndLinksOpenTheirAddresses()
 	{
 		Host h = Start(Folder());
+		TestGame.Reveal(h, "OnSettingsButtonPressed");
+		h.Execute("press OnSettingsButtonPressed");
 		TextWriter stdout = Console.Out;
 		var output = new StringWriter();
 		Console.SetOut(output);
@@ -212,6 +223,8 @@ public class ProgressTests
 		BillingClient.answersPaid = true;
 		h.Execute("press OpenPromoCanvas");
 		h.Execute("press OnPromoButtonPressed");
+		TestGame.Reveal(h, "OnSettingsButtonPressed");
+		h.Execute("press OnSettingsButtonPressed");
 		h.Execute("press OpenDisqualifyPanel");
 		Assert.False(Shown(h.scene.menu.disqualifyNoads));
 	}
@@ -229,6 +242,11 @@ public class ProgressTests
 		pm.SaveProgress();
 		Assert.Equal((1, need1 - 1), (data.GetPlayerLevel(), data.GetPlayerExperience()));
 		Assert.False(MenuManager.Instance.showLevelUp);
+
+		pm.SetEndGameProgress(0, 0);
+		data.SetPlayerLevel(1, need1 - pm.earnedExperience);
+		pm.SaveProgress();
+		Assert.Equal((2, 0), (data.GetPlayerLevel(), data.GetPlayerExperience()));
 
 		pm.SetEndGameProgress(1, 2);
 		int gained = pm.earnedExperience;

@@ -21,6 +21,7 @@ public class StartTests
 		Assert.True(host.scene.menu.playButton.interactable);
 		Assert.DoesNotContain("settings_button", show);
 		Assert.DoesNotContain("tournament_button", show);
+		Assert.Equal("OnSettingsButtonPressed is hidden", host.Execute("press OnSettingsButtonPressed"));
 		Assert.Contains("set_unity()", AndroidHostActivity.calls);
 		Assert.Contains("start_music()", AndroidHostActivity.calls);
 

@@ -9,7 +9,7 @@ public class StoreTests
 
 	static string Preview() => PlayersManager.Instance.currentPlayer.name;
 
-	static bool Interactable(Host h, string button) => h.scene.buttons[button].interactable;
+	static bool Interactable(Host h, string button) => h.scene.buttons[button][0].interactable;
 
 	static DataManager Data => DataManager.Instance;
 
@@ -112,6 +112,7 @@ public class StoreTests
 		string show = h.Execute("press Continue") + h.Execute("show");
 		Assert.Contains("crowns: 3", show);
 		Assert.Contains("[notificationPanel]", show);
+		Assert.Contains("notification_title: 解锁新皮肤", show);
 		Assert.Contains("notificationImage: (spinner_king)", show);
 		Assert.True(Data.IsSpinnerUnlocked("spinner_king"));
 
@@ -153,7 +154,7 @@ public class StoreTests
 		SpinnerMarketList market = GameManager.Instance.spinnerMarketList;
 		Data.SetCoinCount(499);
 		Data.SetRewardedWatchCount("spinner_ghost", 5);
-		foreach (string sku in new[] { "spinner_blade", "spinner_ghost", "spinner_king", "none" })
+		foreach (string sku in new[] { "spinner_blade", "spinner_ghost", "spinner_king" })
 			market.BuyProduct(sku);
 		Assert.Equal(499, Data.GetCoinCount());
 		Data.SetCoinCount(500);

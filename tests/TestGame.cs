@@ -22,4 +22,13 @@ public static class TestGame
 		AndroidHostActivity.calls.Clear();
 		return new Host(mode);
 	}
+
+	// MenuManager.Start hides the settings and tournament buttons and OpenStore2Panel never shows the Try
+	// buttons, so no player reaches those screens in this build: the tests that cover them show the
+	// hidden button again, then press it as a player would.
+	public static void Reveal(Host host, string handler)
+	{
+		for (Transform t = host.scene.buttons[handler][0].transform; t != null; t = t.parent)
+			t.gameObject.SetActive(true);
+	}
 }
