@@ -1,5 +1,4 @@
 // Stand-in for Cinemachine: the virtual camera and the framing transposer whose distance the game sets.
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -25,10 +24,8 @@ namespace Cinemachine
         }
     }
 
-    [Serializable]
     public class CinemachineComponentBase { }
 
-    [Serializable]
     public class CinemachineFramingTransposer : CinemachineComponentBase
     {
         public float m_CameraDistance = 10;

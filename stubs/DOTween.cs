@@ -10,7 +10,7 @@ namespace DG.Tweening
     public delegate void TweenCallback();
 
     public enum Ease { Linear, InSine, OutQuad, OutCubic, OutExpo, OutCirc, OutBack }
-    public enum LoopType { Restart, Yoyo }
+    public enum LoopType { Yoyo }
 
     public abstract class Tween
     {
@@ -18,7 +18,6 @@ namespace DG.Tweening
         internal UnityEngine.Object target;
         internal float duration, delay, elapsed;
         internal int loops = 1;
-        internal LoopType loopType;
         internal Ease ease = Ease.OutQuad;
         internal bool relative, started, paused, dead;
         internal TweenCallback onComplete, onUpdate;
@@ -31,7 +30,7 @@ namespace DG.Tweening
             elapsed += dt;
             if (elapsed + 1e-5f < delay) return;
             float t = elapsed - delay;
-            bool done = loops > 0 && t + 1e-5f >= duration * loops;
+            bool done = t + 1e-5f >= duration * loops;
             try
             {
                 if (!started) { started = true; Begin(); }
@@ -39,7 +38,7 @@ namespace DG.Tweening
                 int i = 0;
                 if (done) i = loops - 1;
                 else if (duration > 0) { i = (int)(t / duration); p = t / duration - i; }
-                if (loopType == LoopType.Yoyo && i % 2 == 1) p = 1 - p;
+                if (i % 2 == 1) p = 1 - p;
                 Apply(Evaluate(ease, p));
             }
             catch (Exception e) { Debug.LogException(e); dead = true; return; }
@@ -74,10 +73,8 @@ namespace DG.Tweening
         }
     }
 
-    public abstract class Tweener : Tween { }
-
     // One value of type T between a getter and a setter; eval(start, end, p) gives the value at eased position p.
-    public class TweenerCore<T> : Tweener
+    public class TweenerCore<T> : Tween
     {
         readonly DOGetter<T> get;
         readonly DOSetter<T> set;
@@ -113,12 +110,12 @@ namespace DG.Tweening
 
         public static TweenerCore<int> To(DOGetter<int> getter, DOSetter<int> setter, int endValue, float duration)
         {
-            return Add(null, getter, setter, endValue, duration, (a, b, p) => (int)Math.Round(a + (b - a) * p), (a, b) => a + b);
+            return Add(null, getter, setter, endValue, duration, (a, b, p) => (int)Math.Round(a + (b - a) * p), null);
         }
 
         public static TweenerCore<float> To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
         {
-            return Add(null, getter, setter, endValue, duration, (a, b, p) => a + (b - a) * p, (a, b) => a + b);
+            return Add(null, getter, setter, endValue, duration, (a, b, p) => a + (b - a) * p, null);
         }
 
         public static void Kill(object id)
@@ -157,7 +154,7 @@ namespace DG.Tweening
         public static T SetRelative<T>(this T t, bool isRelative) where T : Tween { t.relative = isRelative; return t; }
         public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween
         {
-            t.loops = loops == 0 ? 1 : loops; t.loopType = loopType; return t;
+            t.loops = loops; return t;
         }
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
         public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween { t.onUpdate = action; return t; }
@@ -171,7 +168,7 @@ namespace DG.Tweening
 
         public static TweenerCore<Vector3> DOScale(this Transform t, Vector3 endValue, float duration)
         {
-            return DOTween.Add(t, () => t.localScale, v => t.localScale = v, endValue, duration, Lerp, (a, b) => a + b);
+            return DOTween.Add(t, () => t.localScale, v => t.localScale = v, endValue, duration, Lerp, null);
         }
 
         public static TweenerCore<Vector3> DOScale(this Transform t, float endValue, float duration)
@@ -187,7 +184,7 @@ namespace DG.Tweening
         public static TweenerCore<float> DOLocalMoveX(this Transform t, float endValue, float duration)
         {
             return DOTween.Add(t, () => t.localPosition.x, x => { Vector3 p = t.localPosition; p.x = x; t.localPosition = p; },
-                endValue, duration, Lerp, (a, b) => a + b);
+                endValue, duration, Lerp, null);
         }
 
         // Swings the local euler angles around their start by punch, fading out, and ends back at the start.
@@ -202,17 +199,17 @@ namespace DG.Tweening
 
         public static TweenerCore<float> DOFade(this CanvasGroup g, float endValue, float duration)
         {
-            return DOTween.Add(g, () => g.alpha, a => g.alpha = a, endValue, duration, Lerp, (a, b) => a + b);
+            return DOTween.Add(g, () => g.alpha, a => g.alpha = a, endValue, duration, Lerp, null);
         }
 
         public static TweenerCore<Vector2> DOOffset(this Material m, Vector2 endValue, float duration)
         {
-            return DOTween.Add(m, () => m.mainTextureOffset, v => m.mainTextureOffset = v, endValue, duration, Lerp, (a, b) => a + b);
+            return DOTween.Add(m, () => m.mainTextureOffset, v => m.mainTextureOffset = v, endValue, duration, Lerp, null);
         }
 
         public static TweenerCore<Vector2> DOTiling(this Material m, Vector2 endValue, float duration)
         {
-            return DOTween.Add(m, () => m.mainTextureScale, v => m.mainTextureScale = v, endValue, duration, Lerp, (a, b) => a + b);
+            return DOTween.Add(m, () => m.mainTextureScale, v => m.mainTextureScale = v, endValue, duration, Lerp, null);
         }
     }
 }

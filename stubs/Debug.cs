@@ -11,7 +11,6 @@ namespace UnityEngine
         // As Unity prints it: "Type: message" then the stack.
         public static void LogException(Exception e)
         {
-            if (e is System.Reflection.TargetInvocationException && e.InnerException != null) e = e.InnerException;
             Console.Error.WriteLine(e.GetType().Name + ": " + e.Message + Environment.NewLine + e.StackTrace);
         }
     }

@@ -10,7 +10,7 @@ namespace UnityEngine
         internal static readonly List<GameObject> roots = new List<GameObject>();   // root objects in creation order (prefabs flagged)
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static List<Action> posted = new List<Action>();
-        static readonly List<Object> pendingDestroy = new List<Object>();
+        static readonly List<GameObject> pendingDestroy = new List<GameObject>();
         internal static double now;
         internal static int frame;
         public static bool playing { get; private set; }
@@ -22,7 +22,6 @@ namespace UnityEngine
             foreach (var o in pendingDestroy) o.destroyed = true;
             roots.Clear(); coroutines.Clear(); posted.Clear(); pendingDestroy.Clear();
             now = 0; frame = 0; playing = false;
-            Time.fixedDeltaTime = 0.02f;
             DG.Tweening.DOTween.Clear();
             Input.Reset();
         }
@@ -34,7 +33,7 @@ namespace UnityEngine
         public static void BeginPlay()
         {
             playing = true;
-            foreach (var go in SceneObjects(true)) AwakeObject(go);
+            foreach (var go in SceneObjects()) AwakeObject(go);
         }
 
         // One frame of Time.fixedDeltaTime.
@@ -43,33 +42,28 @@ namespace UnityEngine
             frame++;
             now = Math.Round(now + Time.fixedDeltaTime, 6);
             var comps = new List<Component>();
-            foreach (var go in SceneObjects(true))
+            foreach (var go in SceneObjects())
                 foreach (var c in go.components) if (Messages.Of(c.GetType()).any) comps.Add(c);
 
-            foreach (var c in comps)
-            {
-                if (!c.awoken && !c.destroyed && c.gameObject.activeInHierarchy) { c.awoken = true; CallMessage(c, Messages.Of(c.GetType()).awake); }
-                if (!c.started && Runnable(c)) { c.started = true; CallMessage(c, Messages.Of(c.GetType()).start); }
-            }
+            foreach (var c in comps) if (!c.started && Runnable(c)) { c.started = true; CallMessage(c, Messages.Of(c.GetType()).start); }
             foreach (var c in comps) if (c.started && Runnable(c)) CallMessage(c, Messages.Of(c.GetType()).fixedUpdate);
-            try { Physics.Simulate(Time.fixedDeltaTime); } catch (Exception e) { Debug.LogException(e); }
+            Physics.Simulate(Time.fixedDeltaTime);
             foreach (var c in comps) if (c.started && Runnable(c)) CallMessage(c, Messages.Of(c.GetType()).update);
 
             foreach (var co in coroutines.ToArray())
             {
                 if (co.done) continue;
                 if (co.owner.destroyed || !co.owner.gameObject.activeInHierarchy) { co.done = true; continue; }
-                if (co.lastFrame == frame || now + 1e-6 < co.resumeAt || (co.waitFor != null && !co.waitFor.done)) continue;
+                if (co.lastFrame == frame || now + 1e-6 < co.resumeAt) continue;
                 StepCoroutine(co);
             }
             coroutines.RemoveAll(co => co.done);
 
             var actions = posted;
             posted = new List<Action>();
-            foreach (var a in actions) { try { a(); } catch (Exception e) { Debug.LogException(e); } }
+            foreach (var a in actions) a();
 
-            try { DG.Tweening.DOTween.Tick(Time.deltaTime); } catch (Exception e) { Debug.LogException(e); }
-            foreach (var c in comps) if (c.started && Runnable(c)) CallMessage(c, Messages.Of(c.GetType()).lateUpdate);
+            DG.Tweening.DOTween.Tick(Time.deltaTime);
 
             for (int i = 0; i < pendingDestroy.Count; i++) DestroyNow(pendingDestroy[i]);
             pendingDestroy.Clear();
@@ -86,7 +80,7 @@ namespace UnityEngine
         public static void Post(Action action) { posted.Add(action); }
 
         // ---- internals ----
-        static bool Runnable(Component c) => !c.destroyed && (!(c is Behaviour b) || b.enabledField) && c.gameObject.activeInHierarchy;
+        static bool Runnable(Component c) => !c.destroyed && c.gameObject.activeInHierarchy;
 
         internal static void CallMessage(object target, MethodInfo m)
         {
@@ -98,26 +92,25 @@ namespace UnityEngine
         internal static void StepCoroutine(Coroutine co)
         {
             co.lastFrame = frame;
-            co.resumeAt = double.MinValue; co.waitFor = null;
+            co.resumeAt = double.MinValue;
             try { if (!co.routine.MoveNext()) { co.done = true; return; } }
             catch (Exception e) { co.done = true; Debug.LogException(e); return; }
             object y = co.routine.Current;
             if (y is WaitForSeconds w) co.resumeAt = now + w.seconds;
-            else if (y is Coroutine c) co.waitFor = c;
         }
 
-        // Active scene objects (or all scene objects) depth-first in hierarchy order; no prefabs, nothing destroyed.
-        internal static List<GameObject> SceneObjects(bool activeOnly)
+        // Active scene objects depth-first in hierarchy order; no prefabs, nothing destroyed.
+        internal static List<GameObject> SceneObjects()
         {
             var list = new List<GameObject>();
-            foreach (var g in roots) Walk(g, activeOnly, list);
+            foreach (var g in roots) Walk(g, list);
             return list;
         }
-        static void Walk(GameObject g, bool activeOnly, List<GameObject> list)
+        static void Walk(GameObject g, List<GameObject> list)
         {
-            if (g.destroyed || g.prefab || (activeOnly && !g.activeSelfField)) return;
+            if (g.destroyed || g.prefab || !g.activeSelfField) return;
             list.Add(g);
-            foreach (var ch in g.transform.children) Walk(ch.gameObject, activeOnly, list);
+            foreach (var ch in g.transform.children) Walk(ch.gameObject, list);
         }
 
         // After SetActive / SetParent / Instantiate: Awake what became active, stop coroutines of what became inactive.
@@ -127,7 +120,7 @@ namespace UnityEngine
             {
                 if (!playing || go.IsPrefab) return;
                 var list = new List<GameObject>();
-                Walk(go, true, list);
+                Walk(go, list);
                 foreach (var g in list) AwakeObject(g);
             }
             else
@@ -140,18 +133,13 @@ namespace UnityEngine
                 if (!c.awoken && !c.destroyed) { c.awoken = true; CallMessage(c, Messages.Of(c.GetType()).awake); }
         }
 
-        internal static void QueueDestroy(Object o) { if (!pendingDestroy.Contains(o)) pendingDestroy.Add(o); }
-        static void DestroyNow(Object o)
+        internal static void QueueDestroy(GameObject g) { if (!pendingDestroy.Contains(g)) pendingDestroy.Add(g); }
+        static void DestroyNow(GameObject g)
         {
-            if (o.destroyed) return;
-            if (o is GameObject g)
-            {
-                Transform t = g.transform;
-                if (t.parentT != null) t.parentT.children.Remove(t); else roots.Remove(g);
-                MarkDestroyed(g);
-            }
-            else if (o is Component c) { c.gameObject.components.Remove(c); c.destroyed = true; }
-            else o.destroyed = true;
+            if (g.destroyed) return;
+            Transform t = g.transform;
+            if (t.parentT != null) t.parentT.children.Remove(t); else roots.Remove(g);
+            MarkDestroyed(g);
         }
         static void MarkDestroyed(GameObject g)
         {
@@ -164,14 +152,14 @@ namespace UnityEngine
     public static class Time
     {
         public static float time => (float)Engine.now;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public const float fixedDeltaTime = 0.02f;
         public static float deltaTime => fixedDeltaTime;   // one fixed step per frame, so the same inside FixedUpdate and Update
     }
 
     // Script messages (public or private, no parameters), cached per type.
     sealed class Messages
     {
-        public MethodInfo awake, start, update, fixedUpdate, lateUpdate;
+        public MethodInfo awake, start, update, fixedUpdate;
         public bool any;
         static readonly Dictionary<Type, Messages> cache = new Dictionary<Type, Messages>();
         static readonly Dictionary<(Type, string), MethodInfo[]> byName = new Dictionary<(Type, string), MethodInfo[]>();
@@ -180,8 +168,8 @@ namespace UnityEngine
         public static Messages Of(Type t)
         {
             if (cache.TryGetValue(t, out var m)) return m;
-            m = new Messages { awake = Find(t, "Awake"), start = Find(t, "Start"), update = Find(t, "Update"), fixedUpdate = Find(t, "FixedUpdate"), lateUpdate = Find(t, "LateUpdate") };
-            m.any = m.awake != null || m.start != null || m.update != null || m.fixedUpdate != null || m.lateUpdate != null;
+            m = new Messages { awake = Find(t, "Awake"), start = Find(t, "Start"), update = Find(t, "Update"), fixedUpdate = Find(t, "FixedUpdate") };
+            m.any = m.awake != null || m.start != null || m.update != null || m.fixedUpdate != null;
             return cache[t] = m;
         }
         static MethodInfo Find(Type t, string name)
@@ -196,21 +184,19 @@ namespace UnityEngine
             var list = new List<MethodInfo>();
             for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
                 foreach (var mi in t.GetMethods(Decl))
-                    if (mi.Name == name && !mi.IsGenericMethodDefinition && mi.GetParameters().Length <= 1 && !list.Exists(x => x.GetBaseDefinition() == mi.GetBaseDefinition()))
+                    if (mi.Name == name && !mi.IsGenericMethodDefinition && mi.GetParameters().Length <= 1)
                         list.Add(mi);
             return byName[(type, name)] = list.ToArray();
         }
-        // SendMessage: a one-parameter method that takes the value, else a parameterless one.
+        // SendMessage: a one-parameter method that takes the value.
         public static MethodInfo FindForSend(Type t, string name, object value)
         {
-            MethodInfo none = null, one = null;
             foreach (var mi in Named(t, name))
             {
                 var ps = mi.GetParameters();
-                if (ps.Length == 0) none ??= mi;
-                else if (value == null ? !ps[0].ParameterType.IsValueType : ps[0].ParameterType.IsInstanceOfType(value)) one ??= mi;
+                if (ps.Length == 1 && ps[0].ParameterType.IsInstanceOfType(value)) return mi;
             }
-            return value != null ? one ?? none : none ?? one;
+            return null;
         }
     }
 }

@@ -12,13 +12,12 @@ namespace UnityEngine
         internal bool activeSelfField = true;
         internal bool prefab;
         public string tag = "Untagged";
-        public int layer;
 
-        public GameObject(string name) : this(name, typeof(Transform), true) { }
-        internal GameObject(string name, Type transformType, bool register)
+        public GameObject(string name) : this(name, true) { }
+        internal GameObject(string name, bool register)
         {
             this.name = name;
-            var t = (Transform)Activator.CreateInstance(transformType, true);
+            var t = new Transform();
             t.gameObject = this;
             components.Add(t);
             if (register) Engine.roots.Add(this);
@@ -55,19 +54,19 @@ namespace UnityEngine
         public T GetComponent<T>() { foreach (var c in components) if (c is T t) return t; return default; }
         public T[] GetComponents<T>() { var l = new List<T>(); foreach (var c in components) if (c is T t) l.Add(t); return l.ToArray(); }
 
-        // Self first, then children depth-first; inactive objects skipped unless includeInactive.
-        public T GetComponentInChildren<T>(bool includeInactive = false)
+        // Self first, then children depth-first; inactive objects skipped.
+        public T GetComponentInChildren<T>()
         {
-            if (!includeInactive && !activeInHierarchy) return default;
-            return Search<T>(this, includeInactive);
+            if (!activeInHierarchy) return default;
+            return Search<T>(this);
         }
-        static T Search<T>(GameObject g, bool inc)
+        static T Search<T>(GameObject g)
         {
             foreach (var c in g.components) if (c is T t) return t;
             foreach (var ch in g.transform.children)
             {
-                if (!inc && !ch.gameObject.activeSelfField) continue;
-                var r = Search<T>(ch.gameObject, inc);
+                if (!ch.gameObject.activeSelfField) continue;
+                var r = Search<T>(ch.gameObject);
                 if (r != null) return r;
             }
             return default;
@@ -84,32 +83,18 @@ namespace UnityEngine
             foreach (var ch in g.transform.children)
                 if (inc || ch.gameObject.activeSelfField) Collect(ch.gameObject, inc, list);
         }
-        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
-        public Component AddComponent(Type type)
+        public T AddComponent<T>() where T : Component
         {
-            if (typeof(Transform).IsAssignableFrom(type)) return transform.GetType() == type ? transform : ReplaceTransform(type);
-            var c = (Component)Activator.CreateInstance(type, true);
+            var c = (T)Activator.CreateInstance(typeof(T), true);
             c.gameObject = this;
             components.Add(c);
-            if (Engine.playing && !c.awoken && activeInHierarchy && !IsPrefab) { c.awoken = true; Engine.CallMessage(c, Messages.Of(type).awake); }
+            if (Engine.playing && !c.awoken && activeInHierarchy && !IsPrefab) { c.awoken = true; Engine.CallMessage(c, Messages.Of(typeof(T)).awake); }
             return c;
-        }
-        // A Transform subclass (e.g. a RectTransform) takes the place of the plain Transform.
-        Transform ReplaceTransform(Type type)
-        {
-            Transform old = transform, t = (Transform)Activator.CreateInstance(type, true);
-            t.gameObject = this; t.lp = old.lp; t.lr = old.lr; t.ls = old.ls; t.parentT = old.parentT;
-            t.children.AddRange(old.children);
-            foreach (var ch in t.children) ch.parentT = t;
-            if (old.parentT != null) old.parentT.children[old.parentT.children.IndexOf(old)] = t;
-            components[0] = t;
-            old.destroyed = true;
-            return t;
         }
 
         public static GameObject Find(string name)
         {
-            foreach (var go in Engine.SceneObjects(true)) if (go.name == name) return go;
+            foreach (var go in Engine.SceneObjects()) if (go.name == name) return go;
             return null;
         }
 
@@ -123,8 +108,7 @@ namespace UnityEngine
                 MethodInfo m = Messages.FindForSend(c.GetType(), methodName, value);
                 if (m == null) continue;
                 received = true;
-                var args = m.GetParameters().Length == 0 ? null : new[] { value };
-                try { m.Invoke(c, BindingFlags.DoNotWrapExceptions, null, args, null); }
+                try { m.Invoke(c, BindingFlags.DoNotWrapExceptions, null, new[] { value }, null); }
                 catch (Exception e) { Debug.LogException(e); }
             }
             if (!received) Debug.LogError("SendMessage " + methodName + " has no receiver!");
@@ -139,14 +123,10 @@ namespace UnityEngine
         public override string name => gameObject?.name;
         public bool CompareTag(string t) => gameObject.tag == t;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
+        public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
     }
 
-    public class Behaviour : Component
-    {
-        internal bool enabledField = true;
-        public bool enabled => enabledField;
-    }
+    public class Behaviour : Component { }
 
     public class MonoBehaviour : Behaviour
     {
@@ -166,19 +146,16 @@ namespace UnityEngine
         }
     }
 
-    public class YieldInstruction { }
-
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal IEnumerator routine;
         internal MonoBehaviour owner;
         internal double resumeAt;       // game time the current WaitForSeconds ends
-        internal Coroutine waitFor;     // a coroutine this one waits for
         internal int lastFrame;         // frame of the last step (a step per frame at most)
         internal bool done;
     }
 
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }

@@ -4,18 +4,18 @@ namespace UnityEngine
 {
     public static class Input
     {
-        static readonly bool[] buttons = new bool[3];
+        static bool pressed;   // button 0, the only one
 
         public static Vector3 mousePosition { get; set; }
 
-        public static bool GetMouseButton(int button) => buttons[button];
+        public static bool GetMouseButton(int button) => pressed;
 
-        public static void SetMouseButton(int button, bool down) => buttons[button] = down;
+        public static void SetMouseButton(int button, bool down) => pressed = down;
 
         public static void Reset()
         {
             mousePosition = Vector3.zero;
-            for (int i = 0; i < buttons.Length; i++) buttons[i] = false;
+            pressed = false;
         }
     }
 
@@ -35,7 +35,7 @@ namespace UnityEngine
             get
             {
                 foreach (Camera c in Object.FindObjectsOfType<Camera>())
-                    if (c.enabled && c.gameObject.CompareTag("MainCamera")) return c;
+                    if (c.gameObject.CompareTag("MainCamera")) return c;
                 return null;
             }
         }
@@ -61,7 +61,6 @@ namespace UnityEngine
     {
         public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint)
         {
-            if (cam == null) return new Vector2(worldPoint.x, worldPoint.y);
             Vector3 s = cam.WorldToScreenPoint(worldPoint);
             return new Vector2(s.x, s.y);
         }

@@ -18,7 +18,7 @@ namespace UnityEngine
             {
                 if (dataPath == null)
                 {
-                    dataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "spinner-arena");
+                    dataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "spinner-arena");
                     Directory.CreateDirectory(dataPath);
                 }
                 return dataPath;
@@ -58,8 +58,6 @@ namespace UnityEngine
         public string text { get; private set; }
 
         public TextAsset(string text) { this.text = text; }
-
-        public override string ToString() => text;
     }
 
     public class Sprite : Object
@@ -108,9 +106,8 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         public bool isPlaying { get; private set; }
-        public Color startColor;
 
-        public MainModule main => new MainModule { system = this };
+        public MainModule main => new MainModule();
 
         public void Play() => isPlaying = true;
 
@@ -118,8 +115,7 @@ namespace UnityEngine
 
         public struct MainModule
         {
-            internal ParticleSystem system;
-            public Color startColor { set { system.startColor = value; } }
+            public Color startColor;
         }
     }
 }

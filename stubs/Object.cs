@@ -24,18 +24,16 @@ namespace UnityEngine
         public static implicit operator bool(Object o) => !IsNull(o);
         public override bool Equals(object other) => other is Object o ? ReferenceEquals(this, o) : other == null && destroyed;
         public override int GetHashCode() => RuntimeHelpers.GetHashCode(this);
-        public override string ToString() => name + " (" + GetType().FullName + ")";
 
         // ---- Instantiate ----
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Instantiate(original, parent, false, default, default);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Cloner.Instantiate(original, null, true, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Cloner.Instantiate(original, parent, true, position, rotation);
+        public static GameObject Instantiate(GameObject original, Transform parent) => Cloner.Instantiate(original, parent, false, default, default);
+        public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation) => Cloner.Instantiate(original, null, true, position, rotation);
+        public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation, Transform parent) => Cloner.Instantiate(original, parent, true, position, rotation);
 
         // ---- Destroy: takes effect at the end of the frame ----
-        public static void Destroy(Object obj)
+        public static void Destroy(GameObject obj)
         {
             if (IsNull(obj)) return;
-            if (obj is Transform) { Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead."); return; }
             Engine.QueueDestroy(obj);
         }
 
@@ -44,7 +42,7 @@ namespace UnityEngine
         {
             var found = new List<Object>();
             bool wantGo = type.IsAssignableFrom(typeof(GameObject));
-            foreach (var go in Engine.SceneObjects(true))
+            foreach (var go in Engine.SceneObjects())
             {
                 if (wantGo) found.Add(go);
                 foreach (var c in go.components) if (type.IsInstanceOfType(c)) found.Add(c);
@@ -54,23 +52,16 @@ namespace UnityEngine
             return (Object[])arr;
         }
         public static T[] FindObjectsOfType<T>() where T : Object => (T[])FindObjectsOfType(typeof(T));
-        public static Object FindObjectOfType(Type type)
+        public static T FindObjectOfType<T>() where T : Object
         {
-            var all = FindObjectsOfType(type);
+            var all = FindObjectsOfType<T>();
             return all.Length > 0 ? all[0] : null;
         }
-        public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
     }
 
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
-        public static ScriptableObject CreateInstance(Type type)
-        {
-            var so = (ScriptableObject)Activator.CreateInstance(type, true);
-            Engine.CallMessage(so, Messages.Of(type).awake);
-            return so;
-        }
+        public static T CreateInstance<T>() where T : ScriptableObject => (T)Activator.CreateInstance(typeof(T), true);
     }
 
     public struct LayerMask { }
@@ -104,40 +95,27 @@ namespace UnityEngine
             return cache[type] = list.ToArray();
         }
 
-        public static Object Instantiate(Object original, Transform parent, bool hasPose, Vector3 pos, Quaternion rot)
+        public static GameObject Instantiate(GameObject original, Transform parent, bool hasPose, Vector3 pos, Quaternion rot)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
-            GameObject srcGo = original as GameObject ?? (original as Component)?.gameObject;
-            if (srcGo == null)
-            {
-                if (original is Material m) return new Material(m);
-                var copy = (Object)RuntimeHelpers.GetUninitializedObject(original.GetType());
-                copy.name = original.name + "(Clone)";
-                map[original] = copy;
-                foreach (var fi in Fields(original.GetType(), true)) fi.SetValue(copy, Map(fi.GetValue(original), map));
-                return copy;
-            }
             var pairs = new List<(Object src, Object dst)>();
-            GameObject clone = CloneTree(srcGo, map, pairs);
-            clone.name = srcGo.name + "(Clone)";
+            GameObject clone = CloneTree(original, map, pairs);
+            clone.name = original.name + "(Clone)";
             foreach (var (src, dst) in pairs)
-            {
                 foreach (var fi in Fields(src.GetType(), true)) fi.SetValue(dst, Map(fi.GetValue(src), map));
-                if (src is Behaviour b) ((Behaviour)dst).enabledField = b.enabledField;
-            }
             Transform t = clone.transform;
             if (parent != null) { t.parentT = parent; parent.children.Add(t); }
             else Engine.roots.Add(clone);
             if (hasPose) { t.position = pos; t.rotation = rot; }
             Engine.ActivationChanged(clone);
-            return (Object)map[original];
+            return clone;
         }
 
         static GameObject CloneTree(GameObject src, Dictionary<object, object> map, List<(Object, Object)> pairs)
         {
-            var go = new GameObject(src.name, src.transform.GetType(), false);
-            go.tag = src.tag; go.layer = src.layer; go.activeSelfField = src.activeSelfField;
+            var go = new GameObject(src.name, false);
+            go.tag = src.tag; go.activeSelfField = src.activeSelfField;
             Transform st = src.transform, t = go.transform;
             t.lp = st.lp; t.lr = st.lr; t.ls = st.ls;
             map[src] = go; map[st] = t;
@@ -164,7 +142,7 @@ namespace UnityEngine
             if (type.IsValueType) return v;
             if (map.TryGetValue(v, out var done)) return done;
             if (v is Material mat) { var nm = new Material(mat); map[v] = nm; return nm; }
-            if (v is Object || v is Type || v is MemberInfo || v is YieldInstruction || v is IEnumerator) return v;
+            if (v is Object) return v;
             if (v is Delegate d)
             {
                 Delegate res = null;
@@ -178,7 +156,6 @@ namespace UnityEngine
             }
             if (v is Array a)
             {
-                if (a.Rank != 1) return map[v] = a.Clone();
                 var na = Array.CreateInstance(type.GetElementType(), a.Length);
                 map[v] = na;
                 for (int i = 0; i < a.Length; i++) na.SetValue(Map(a.GetValue(i), map), i);
@@ -190,13 +167,6 @@ namespace UnityEngine
                 map[v] = nl;
                 foreach (var e in (IList)v) nl.Add(Map(e, map));
                 return nl;
-            }
-            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Dictionary<,>))
-            {
-                var nd = (IDictionary)Activator.CreateInstance(type);
-                map[v] = nd;
-                foreach (DictionaryEntry e in (IDictionary)v) nd[Map(e.Key, map)] = Map(e.Value, map);
-                return nd;
             }
             var copy = RuntimeHelpers.GetUninitializedObject(type);
             map[v] = copy;

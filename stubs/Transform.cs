@@ -13,19 +13,15 @@ namespace UnityEngine
         internal readonly List<Transform> children = new List<Transform>();
 
         public Transform parent => parentT;
-        public void SetParent(Transform p) => SetParent(p, true);
-        public void SetParent(Transform p, bool worldPositionStays)
+        public void SetParent(Transform p)
         {
             if (ReferenceEquals(p, parentT)) return;
             Vector3 wp = position, ws = lossyScale; Quaternion wr = rotation;
             if (parentT != null) parentT.children.Remove(this); else Engine.roots.Remove(gameObject);
             parentT = p;
             if (p != null) p.children.Add(this); else Engine.roots.Add(gameObject);
-            if (worldPositionStays)
-            {
-                position = wp; rotation = wr;
-                localScale = p == null ? ws : Div(ws, p.lossyScale);
-            }
+            position = wp; rotation = wr;
+            localScale = p == null ? ws : Div(ws, p.lossyScale);
             Engine.ActivationChanged(gameObject);
         }
 
