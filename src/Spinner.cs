@@ -1162,22 +1162,24 @@ public class Spinner : MonoBehaviour
             // Without physicsChange the force is reset to 8 on every hit, discarding the 1.3x
             // growth that UpdateExp applies only when physicsChange is on.
             forceAmount = Singleton<SettingsManager>.Instance.physicsChange ? forceAmount : 8;
-            forceAmount = Singleton<SettingsManager>.Instance.rageOn && inRageMode ? forceAmount * Singleton<SettingsManager>.Instance.rageForce : forceAmount;
+            // Rage and the experience gap shape this hit's push only; forceAmount keeps just the
+            // growth from UpdateExp.
+            float pushForce = Singleton<SettingsManager>.Instance.rageOn && inRageMode ? forceAmount * Singleton<SettingsManager>.Instance.rageForce : forceAmount;
             // The experience gap shifts the push by one twentieth of the larger side's experience:
             // with 8 base force, experience 10 against 4 pushes with 8.5, while 4 against 10
             // pushes with 7.5.
             if (experience > enemy.experience)
             {
-                forceAmount = (forceAmount * 1) + (experience / 20f);
+                pushForce = (pushForce * 1) + (experience / 20f);
             }
             else if (experience < enemy.experience)
             {
-                forceAmount = (forceAmount * 1) - (enemy.experience / 20f);
+                pushForce = (pushForce * 1) - (enemy.experience / 20f);
             }
             // The impulse is applied to the other spinner along the reversed contact normal and
             // flattened to the ground plane; each side runs this handler, so each pushes the
             // other.
-            collision.transform.GetComponent<Rigidbody>().AddForce(new Vector3(-contact.normal.x * forceAmount, 0, -contact.normal.z * forceAmount), ForceMode.Impulse);
+            collision.transform.GetComponent<Rigidbody>().AddForce(new Vector3(-contact.normal.x * pushForce, 0, -contact.normal.z * pushForce), ForceMode.Impulse);
 
             // The last spinner to touch the enemy is recorded as its killer, so a later fall off
             // the arena is credited to whoever hit it last.

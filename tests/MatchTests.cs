@@ -208,6 +208,7 @@ public class MatchTests
 	{
 		Host host = TestGame.Start();
 		SettingsManager.Instance.oponnentCount = 1;
+		SettingsManager.Instance.physicsChange = true;
 		foreach (string input in new[] { "ChangeAggressiveAICount", "ChangeAggresive2Count", "ChangeCenterCount" })
 			host.Execute("press " + input + " 0");
 		host.Execute("press OnPlayButtonPressed");
@@ -226,12 +227,24 @@ public class MatchTests
 		ParticleSystem fire = P.transform.Cast<Transform>().Single(t => t.name.StartsWith("RageFireTrail")).GetComponent<ParticleSystem>();
 		Assert.True(fire.isPlaying);
 
+		// The rival, in rage too, stands still, so the player's velocity is the rival's push alone.
+		Assert.True(AIs[0].inRageMode);
+		AIs[0].rb.velocity = P.rb.velocity = Vector3.zero;
+		AIs[0].canMove = false;
 		Touch(host, AIs[0], P);
+		float ragePush = P.rb.velocity.magnitude;
 		Assert.False(P.inRageMode);
 		Assert.Equal(speed, P.speed, 3);
 		Assert.InRange(M.rageFiller.fillAmount, 0, 0.05f);
 		Assert.Equal(M.rageOffColor, M.rageInside.color);
 		Assert.False(fire.isPlaying);
+
+		// With physicsChange on the force is kept between hits, but rage's boost is for the hit in rage.
+		host.Execute("wait 1");
+		AIs[0].rb.velocity = P.rb.velocity = Vector3.zero;
+		AIs[0].canMove = false;
+		Touch(host, AIs[0], P);
+		Assert.Equal(ragePush / SettingsManager.Instance.rageForce, P.rb.velocity.magnitude, 1);
 	}
 
 	[Fact]
