@@ -24,7 +24,8 @@ public class AdsManager : Singleton<AdsManager>
 
 	public bool IsRewardedReady()
 	{
-		return Activity().CallStatic<bool>("hasVideo");
+		using AndroidJavaClass jc = Activity();
+		return jc.CallStatic<bool>("hasVideo");
 	}
 
 	public void ShowRewarded(string sku, bool doubleCoin = false, Cell cell = null, bool trySkin = false, bool tournament = false, bool revive = false, bool win = false)
@@ -46,8 +47,9 @@ public class AdsManager : Singleton<AdsManager>
 			return;
 		}
 
-		AndroidJavaClass jc = Activity();
-		jc.CallStatic<AndroidJavaObject>("GetInstance").Call("showRewardedVideo", gameObject.name, "OnRewardedVideoWatched");
+		using AndroidJavaClass jc = Activity();
+		using AndroidJavaObject activity = jc.CallStatic<AndroidJavaObject>("GetInstance");
+		activity.Call("showRewardedVideo", gameObject.name, "OnRewardedVideoWatched");
 	}
 
 	public void OnRewardedVideoWatched(string result)

@@ -453,8 +453,8 @@ public class GameManager : Singleton<GameManager>, IManager
 		
 		// The interstitial is requested through the Android activity by JNI, which needs an
 		// Android player at runtime.
-		AndroidJavaClass jc = new AndroidJavaClass("com.asc.sdk.test.MainActivity");
-		AndroidJavaObject jo = jc.CallStatic<AndroidJavaObject>("GetInstance");
+		using AndroidJavaClass jc = new AndroidJavaClass("com.asc.sdk.test.MainActivity");
+		using AndroidJavaObject jo = jc.CallStatic<AndroidJavaObject>("GetInstance");
 		jo.Call("showInters");
 	}
 	
@@ -536,8 +536,8 @@ public class GameManager : Singleton<GameManager>, IManager
 		
 		MenuManager.Instance.Init();
 		
-		AndroidJavaClass jc = new AndroidJavaClass("com.asc.sdk.test.MainActivity");
-		AndroidJavaObject jo = jc.CallStatic<AndroidJavaObject>("GetInstance");
+		using AndroidJavaClass jc = new AndroidJavaClass("com.asc.sdk.test.MainActivity");
+		using AndroidJavaObject jo = jc.CallStatic<AndroidJavaObject>("GetInstance");
 		jo.Call("set_unity");
 	}
 

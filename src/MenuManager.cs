@@ -580,9 +580,9 @@ public class MenuManager : Singleton<MenuManager>, IManager
         }
         // Asks the host Android activity to show an interstitial each time the end-game coin texts
         // are set. This call only works on an Android player.
-        AndroidJavaClass jc = new AndroidJavaClass("com.asc.sdk.test.MainActivity");
+        using AndroidJavaClass jc = new AndroidJavaClass("com.asc.sdk.test.MainActivity");
 
-        AndroidJavaObject currentActivity = jc.CallStatic<AndroidJavaObject>("GetInstance");
+        using AndroidJavaObject currentActivity = jc.CallStatic<AndroidJavaObject>("GetInstance");
 
         currentActivity.Call("showInters");
     }
@@ -657,9 +657,9 @@ public class MenuManager : Singleton<MenuManager>, IManager
         OpenPreGameCanvas();
         // Tells the host activity that Unity gameplay has started, after the pre-game canvas is
         // open.
-        AndroidJavaClass jc = new AndroidJavaClass("com.asc.sdk.test.MainActivity");
+        using AndroidJavaClass jc = new AndroidJavaClass("com.asc.sdk.test.MainActivity");
 
-        AndroidJavaObject currentActivity = jc.CallStatic<AndroidJavaObject>("GetInstance");
+        using AndroidJavaObject currentActivity = jc.CallStatic<AndroidJavaObject>("GetInstance");
 
         currentActivity.Call("close_unity");
 
@@ -1497,7 +1497,7 @@ public class MenuManager : Singleton<MenuManager>, IManager
             ChangeStore2RewardedButtons(_displayString, need);
         }
 
-        AndroidJavaClass jc = new AndroidJavaClass("com.asc.sdk.test.MainActivity");
+        using AndroidJavaClass jc = new AndroidJavaClass("com.asc.sdk.test.MainActivity");
 
         // Ad availability is asked from the host activity here, not from AdsManager.
         store2RewardedImage.color = jc.CallStatic<bool>("hasVideo") ? Color.white : store2RewardedImage.transform.parent.parent.GetComponent<Image>().color;
@@ -1931,9 +1931,9 @@ public class MenuManager : Singleton<MenuManager>, IManager
     }
     public void Start()
     {
-        AndroidJavaClass jc = new AndroidJavaClass("com.asc.sdk.test.MainActivity");
+        using AndroidJavaClass jc = new AndroidJavaClass("com.asc.sdk.test.MainActivity");
 
-        AndroidJavaObject currentActivity = jc.CallStatic<AndroidJavaObject>("GetInstance");
+        using AndroidJavaObject currentActivity = jc.CallStatic<AndroidJavaObject>("GetInstance");
 
         // Tells the host Android activity that Unity is running and starts its music.
         currentActivity.Call("set_unity");

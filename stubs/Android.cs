@@ -4,8 +4,11 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class AndroidJavaObject
+    // Dispose releases nothing here: the stand-in holds no native references.
+    public class AndroidJavaObject : IDisposable
     {
+        public void Dispose() { }
+
         public void Call(string methodName, params object[] args) => AndroidHostActivity.Call(methodName, args);
 
         public T CallStatic<T>(string methodName, params object[] args) => As<T>(AndroidHostActivity.Call(methodName, args));
