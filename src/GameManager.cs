@@ -258,9 +258,10 @@ public class GameManager : Singleton<GameManager>, IManager
 	{
 		Debug.Log("GameManager+===========GetPos");
 
-		// Angle grows by 360/oCount plus 31 per call and is fed to Cos/Sin as radians, so rivals
-		// are not spaced evenly. Example: with 4 rivals and a start of 120, the first call uses
-		// 120 + 90 + 31 = 241.
+		// Angle grows by 360/oCount plus 31 per call and is fed to Cos/Sin as radians: with 9 rivals
+		// the step of 71 radians is 0.3 of a turn past whole turns, so they stand 36 degrees apart
+		// with the player's spawn between two of them; other counts are not spaced evenly. Example:
+		// with 4 rivals and a start of 120, the first call uses 120 + 90 + 31 = 241.
 		angle += ((360f / oCount) + 31);
 		
 		// Radius is the arena's z scale times the absolute local z of the first spawn point, so
