@@ -118,8 +118,8 @@ public class GameManager : Singleton<GameManager>, IManager
 		lookPos.z = 0;
 		lookPos.y = currentPlayer.transform.rotation.y;
 
-		Quaternion missileRotation = Quaternion.LookRotation(lookPos);
-		vCam.transform.rotation = missileRotation;
+		Quaternion cameraRotation = Quaternion.LookRotation(lookPos);
+		vCam.transform.rotation = cameraRotation;
 		// This overwrites the LookRotation set just above. The camera keeps its pitch and takes
 		// the player's yaw.
 		vCam.transform.rotation = Quaternion.Euler(tempX, currentPlayer.transform.rotation.eulerAngles.y, 0);
@@ -158,8 +158,8 @@ public class GameManager : Singleton<GameManager>, IManager
 		lookPos.z = 0;
 		lookPos.y = currentPlayer.transform.rotation.y;
 
-		Quaternion missileRotation = Quaternion.LookRotation(lookPos);
-		vCam.transform.rotation = missileRotation;
+		Quaternion cameraRotation = Quaternion.LookRotation(lookPos);
+		vCam.transform.rotation = cameraRotation;
 		vCam.transform.rotation = Quaternion.Euler(tempX, currentPlayer.transform.rotation.eulerAngles.y, 0);
 		vCam.Follow = currentPlayer.transform;
 		vCam.GetCinemachineComponent<CinemachineFramingTransposer>().m_CameraDistance = defaultDistance;
@@ -190,7 +190,7 @@ public class GameManager : Singleton<GameManager>, IManager
 		foreach(Transform item in environments)
 			item.gameObject.SetActive(false);
 		
-		int rnd = UnityEngine.Random.Range(0,environments.childCount);
+		int rnd = Random.Range(0,environments.childCount);
 		
 		environments.GetChild(rnd).gameObject.SetActive(true);
 	}
@@ -231,9 +231,7 @@ public class GameManager : Singleton<GameManager>, IManager
 					break;
 			}
 			
-			Vector3 pos = Vector3.zero;
-			int randIndex = 0;
-			GetPos(out pos, ref angle, cnt, out randIndex);
+			GetPos(out Vector3 pos, ref angle, cnt, out int randIndex);
 			
 			SpawnAI(pos, GetRandomName(), Spinner.ControllerType.AI, aiType, palet.stageColorsList[randIndex].playerColor, false);
 
@@ -423,12 +421,9 @@ public class GameManager : Singleton<GameManager>, IManager
 			item.GetComponent<Spinner>().nameHolder.GetComponent<MeshRenderer>().enabled = false;
 		}
 		
-		string endGameMessage = winner.GetComponent<Spinner>()._name;
-		
-		MenuManager.Instance.SetEndGameHeader(endGameMessage, winner);
+		MenuManager.Instance.SetEndGameHeader(winner.GetComponent<Spinner>()._name, winner);
 
-		Transform tempFollowBackup = gameMode == GameMode.Crown ? Crown.current.king.gameObject.transform : PlayersManager.Instance.players[0].transform;
-		vCam.Follow = tempFollowBackup;
+		vCam.Follow = gameMode == GameMode.Crown ? Crown.current.king.transform : PlayersManager.Instance.players[0].transform;
 			
 		MenuManager.Instance.CloseInGameCanvas();
 		MenuManager.Instance.CloseReSpawnCanvas();
@@ -621,16 +616,14 @@ public class GameManager : Singleton<GameManager>, IManager
 
 		// This throws if the list is empty. Because a trailing newline in the file yields an empty
 		// name, an empty name can be picked.
-		int temp = Random.Range(0, possibleNames.Count);
-		return possibleNames[temp];
+		return possibleNames[Random.Range(0, possibleNames.Count)];
 	}
 	
 	public string GetRandomHail()
 	{
 		Debug.Log("GameManager+===========GetRandomHail");
 
-		int temp = Random.Range(0, possibleHails.Count);
-		return possibleHails[temp];
+		return possibleHails[Random.Range(0, possibleHails.Count)];
 	}
 
 
