@@ -103,7 +103,7 @@ public class Spinner : MonoBehaviour
     Vector3 p_d_c;
 
     int playerIndex;
-    int p;
+    int rerollIndex;
     Vector3 plusOneSpawnPosition;
     float multi;
     string sentString;
@@ -251,8 +251,8 @@ public class Spinner : MonoBehaviour
 
                 while (target == gameObject.transform)
                 {
-                    p = UnityEngine.Random.Range(0, Singleton<PlayersManager>.Instance.players.Count);
-                    target = Singleton<PlayersManager>.Instance.players[p].transform;
+                    rerollIndex = UnityEngine.Random.Range(0, Singleton<PlayersManager>.Instance.players.Count);
+                    target = Singleton<PlayersManager>.Instance.players[rerollIndex].transform;
                 }
             }
             else
@@ -275,8 +275,8 @@ public class Spinner : MonoBehaviour
 
                 while (target == gameObject.transform)
                 {
-                    p = UnityEngine.Random.Range(0, Singleton<PlayersManager>.Instance.players.Count);
-                    target = Singleton<PlayersManager>.Instance.players[p].transform;
+                    rerollIndex = UnityEngine.Random.Range(0, Singleton<PlayersManager>.Instance.players.Count);
+                    target = Singleton<PlayersManager>.Instance.players[rerollIndex].transform;
                 }
             }
         }
@@ -676,7 +676,7 @@ public class Spinner : MonoBehaviour
                     else if (Hill.current.onTopSpinners.Count > 0 && Hill.current.onTopSpinners[0] == this)
                     {
                         targetVelocity = new Vector3(0, rb.velocity.y, 0);
-                        rb.velocity = Vector3.Lerp(rb.velocity, targetVelocity, 1f * Time.deltaTime);
+                        rb.velocity = Vector3.Lerp(rb.velocity, targetVelocity, Time.deltaTime);
                     }
                 }
                 else
@@ -691,12 +691,12 @@ public class Spinner : MonoBehaviour
                         }
                         else
                         {
-                            MoveSpinner(new Vector3(p_d_c.x, 0, p_d_c.z) * speed * (1f * speedMultipier));
+                            MoveSpinner(new Vector3(p_d_c.x, 0, p_d_c.z) * speed * speedMultipier);
                         }
                     }
                     else
                     {
-                        MoveSpinner(new Vector3(p_d_c.x, 0, p_d_c.z) * speed * (1f * speedMultipier));
+                        MoveSpinner(new Vector3(p_d_c.x, 0, p_d_c.z) * speed * speedMultipier);
                     }
                 }
                 break;
@@ -1092,7 +1092,7 @@ public class Spinner : MonoBehaviour
         {
             contact = collision.contacts[0];
 
-            enemy = collision.transform.gameObject.GetComponent<Spinner>();
+            enemy = collision.gameObject.GetComponent<Spinner>();
 
             // Experience is forced to at least 1 on both sides so the burst scale, kill threshold
             // and force bonus below never start from zero.
@@ -1170,11 +1170,11 @@ public class Spinner : MonoBehaviour
             // pushes with 7.5.
             if (experience > enemy.experience)
             {
-                pushForce = (pushForce * 1) + (experience / 20f);
+                pushForce += experience / 20f;
             }
             else if (experience < enemy.experience)
             {
-                pushForce = (pushForce * 1) - (enemy.experience / 20f);
+                pushForce -= enemy.experience / 20f;
             }
             // The impulse is applied to the other spinner along the reversed contact normal and
             // flattened to the ground plane; each side runs this handler, so each pushes the
