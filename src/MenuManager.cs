@@ -322,8 +322,7 @@ public class MenuManager : Singleton<MenuManager>, IManager
             // decimals in the current culture. For example, 1500 becomes "1.50K".
             if(value >= 1000)
             {
-                string _s = ((float)value / 1000).ToString("N") + "K";
-                crownCountText.text = _s;
+                crownCountText.text = ((float)value / 1000).ToString("N") + "K";
             }
             else
             {
@@ -391,8 +390,7 @@ public class MenuManager : Singleton<MenuManager>, IManager
             // becomes "12.3K", while 9999 is shown in full.
             if (value >= 10000)
             {
-                string _s = ((float)value / 1000).ToString("N1") + "K";
-                coinCountText.text = _s;
+                coinCountText.text = ((float)value / 1000).ToString("N1") + "K";
             }
             else
             {
@@ -420,11 +418,8 @@ public class MenuManager : Singleton<MenuManager>, IManager
 
             arenaShrinkingTimer = value;
 
-            string displayValue = string.Empty + value.ToString();
-            displayValue = value < 10 ? string.Empty + value.ToString() : displayValue;
-            string setString = string.Format(LocalizationManager.Instance.GetLocalizedString("arena_shrinking") + " \n" +
-                "<size=70><color=yellow>{0}</color></size>", displayValue);
-            arenaShrinkingText.text = setString;
+            arenaShrinkingText.text = string.Format(LocalizationManager.Instance.GetLocalizedString("arena_shrinking") + " \n" +
+                "<size=70><color=yellow>{0}</color></size>", value.ToString());
 
             // setBack makes the banner hide only once per countdown, however many zeros follow.
             if (value == 0 && !setBack)
@@ -491,8 +486,7 @@ public class MenuManager : Singleton<MenuManager>, IManager
         //display total win count
         if(DataManager.Instance.GetTotalWinCount() >= 1000)
         {
-            string _s = ((float)DataManager.Instance.GetTotalWinCount() / 1000).ToString("N") + "K";
-            totalWinCountText.text = _s;
+            totalWinCountText.text = ((float)DataManager.Instance.GetTotalWinCount() / 1000).ToString("N") + "K";
         }
         else
         {
@@ -590,15 +584,15 @@ public class MenuManager : Singleton<MenuManager>, IManager
     public void SetButtons()
     {
         Debug.Log("MenuManager+===========SetButtons");
-        foreach (Button buton in buttons)
+        foreach (Button button in buttons)
         {
             // The lambda captures the loop variable, so each listener animates its own button.
             // Calling this method again adds duplicate listeners.
-            buton.onClick.AddListener(delegate {
+            button.onClick.AddListener(delegate {
     
                 // The current scale is read at click time and becomes the scale the animation
                 // returns to.
-                OnClickButtonAnimation(buton.transform, buton.transform.localScale.x);
+                OnClickButtonAnimation(button.transform, button.transform.localScale.x);
             });
         }
     }
@@ -623,7 +617,7 @@ public class MenuManager : Singleton<MenuManager>, IManager
     public void OnSettingsButtonPressed()
     {
         Debug.Log("MenuManager+===========OnSettingsButtonPressed");
-        Debug.Log(UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.name + "+++++++");
+        Debug.Log(EventSystem.current.currentSelectedGameObject.name + "+++++++");
         Debug.LogError("sjsj");
         if (!settingsPanel.activeInHierarchy)
         {
@@ -905,7 +899,7 @@ public class MenuManager : Singleton<MenuManager>, IManager
     {
         Debug.Log("MenuManager+===========ShowStorePanel");
         float sliderAmount = 0;
-        string display2 = " ";
+        string sliderDisplay = " ";
         Sprite iconSprite;
         bool isNotSold;
         bool isRewarded;
@@ -913,7 +907,7 @@ public class MenuManager : Singleton<MenuManager>, IManager
         bool isCoin;
 
         // The product reports its own store UI state. isNotSold means the skin is still locked.
-        string displayText = GameManager.Instance.spinnerMarketList.products[currentIndex].GetUIDisplay(out sliderAmount, out display2, out iconSprite, 
+        string displayText = GameManager.Instance.spinnerMarketList.products[currentIndex].GetUIDisplay(out sliderAmount, out sliderDisplay, out iconSprite, 
             out isNotSold, out isRewarded, out isCoinSpent, out isCoin);
 
         if (isNotSold)
@@ -928,7 +922,7 @@ public class MenuManager : Singleton<MenuManager>, IManager
             storeDisplayText.text = displayText;
 
             storeSlider.fillAmount = sliderAmount;
-            storeSliderOwnNeedText.text = display2;
+            storeSliderOwnNeedText.text = sliderDisplay;
             storeSpinnerImage.sprite = iconSprite;
 
             // When no ad is ready, the icon takes the colour of the image two levels up, so it
@@ -1014,7 +1008,7 @@ public class MenuManager : Singleton<MenuManager>, IManager
         Debug.Log("MenuManager+===========ChangeKingName");
         // The king banner moves to x 900 and, through the yoyo loop, comes back, while the name
         // changes.
-        kingText.transform.parent.transform.DOLocalMoveX(900, 0.1f).SetLoops(2, LoopType.Yoyo);
+        kingText.transform.parent.DOLocalMoveX(900, 0.1f).SetLoops(2, LoopType.Yoyo);
         kingText.text = s;
     }
 
@@ -1025,9 +1019,8 @@ public class MenuManager : Singleton<MenuManager>, IManager
         playerDiesRewarded.gameObject.SetActive(true);
         playerDiesNoads.SetActive(false);
 
-        string set = string.Format(LocalizationManager.Instance.GetLocalizedString("killed_by"), killer);
         playerDiesInstantRankText.text = LocalizationManager.Instance.GetLocalizedString("rank") + " : " + rank;
-        playerDiesInstantHeader.text = set;
+        playerDiesInstantHeader.text = string.Format(LocalizationManager.Instance.GetLocalizedString("killed_by"), killer);
 
         playerDiesInstantCanvas.alpha = 1;
 
@@ -1089,8 +1082,7 @@ public class MenuManager : Singleton<MenuManager>, IManager
     public void OnVibratebuttonPressed()
     {
         Debug.Log("MenuManager+===========OnVibratebuttonPressed");
-        bool cachedBool = DataManager.Instance.GetVibrateOn();
-        cachedBool = !cachedBool;
+        bool cachedBool = !DataManager.Instance.GetVibrateOn();
         SetVibrateButtonImage(cachedBool);
 
         GameManager.Instance.vibrateOn = cachedBool;
@@ -1132,17 +1124,15 @@ public class MenuManager : Singleton<MenuManager>, IManager
     public void ChangeOpponentsCount(string value)
     {
         Debug.Log("MenuManager+===========ChangeOpponentsCount");
-        int parsed = 0;
         // If parsing fails, TryParse leaves 0, so any non-numeric entry sets the count to 0.
-        int.TryParse(value, out parsed);
+        int.TryParse(value, out int parsed);
         SettingsManager.Instance.oponnentCount = parsed;
     }
 
     public void ChangeAggressiveAICount(string value)
     {
         Debug.Log("MenuManager+===========ChangeAggressiveAICount");
-        int parsed = 0;
-        int.TryParse(value, out parsed);
+        int.TryParse(value, out int parsed);
         SettingsManager.Instance.aggresiveCount = parsed;
         // Dictionary IDs used by these setters: 0 is default, 1 is aggressive, 2 is the second
         // aggressive type, and 3 is center.
@@ -1152,8 +1142,7 @@ public class MenuManager : Singleton<MenuManager>, IManager
     public void ChangeDefaultAICount(string value)
     {
         Debug.Log("MenuManager+===========ChangeDefaultAICount");
-        int parsed = 0;
-        int.TryParse(value, out parsed);
+        int.TryParse(value, out int parsed);
         SettingsManager.Instance.defaultCount = parsed;
         SettingsManager.Instance.SetDictionaryValueWithID(0, parsed);
     }
@@ -1161,8 +1150,7 @@ public class MenuManager : Singleton<MenuManager>, IManager
     public void ChangeAggresive2Count(string value)
     {
         Debug.Log("MenuManager+===========ChangeAggresive2Count");
-        int parsed = 0;
-        int.TryParse(value, out parsed);
+        int.TryParse(value, out int parsed);
         SettingsManager.Instance.aggresive2Count = parsed;
         SettingsManager.Instance.SetDictionaryValueWithID(2, parsed);
     }
@@ -1170,8 +1158,7 @@ public class MenuManager : Singleton<MenuManager>, IManager
     public void ChangeCenterCount(string value)
     {
         Debug.Log("MenuManager+===========ChangeCenterCount");
-        int parsed = 0;
-        int.TryParse(value, out parsed);
+        int.TryParse(value, out int parsed);
         SettingsManager.Instance.centerCount = parsed;
         SettingsManager.Instance.SetDictionaryValueWithID(3, parsed);
     }
@@ -1179,8 +1166,7 @@ public class MenuManager : Singleton<MenuManager>, IManager
     public void SetRankText(int playerLevel)
     {
         Debug.Log("MenuManager+===========SetRankText");
-        string setString = string.Format("<size=75>{0}</size>\n等级", playerLevel.ToString());
-        playerLevelText.text = setString;
+        playerLevelText.text = string.Format("<size=75>{0}</size>\n等级", playerLevel.ToString());
     }
 
     public void SetRankFiller(float fill, float total)
@@ -1337,10 +1323,10 @@ public class MenuManager : Singleton<MenuManager>, IManager
     public void OpenAlternateStorePanel()
     {
         Debug.Log("MenuManager+===========OpenAlternateStorePanel");
-        Debug.LogError(UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.transform.name);
+        Debug.LogError(EventSystem.current.currentSelectedGameObject.transform.name);
         // The pressed button's label is set to the Chinese skins text. This needs a selected UI
         // object, so it will throw if the panel is opened without a button press.
-        UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.GetComponentInChildren<Text>().text = "皮肤";
+        EventSystem.current.currentSelectedGameObject.GetComponentInChildren<Text>().text = "皮肤";
         if (store2NotifyBubble.activeInHierarchy)
         {
             store2NotifyBubble.SetActive(false);
@@ -1385,7 +1371,7 @@ public class MenuManager : Singleton<MenuManager>, IManager
     {
         Debug.Log("MenuManager+===========UpdateSkinSlider");
         // Fraction of skins unlocked. For example, 3 of 12 gives 0.25 and the label "3/12".
-        store2SkinsSliderFill.fillAmount = ((float)DataManager.Instance.GetAllUnlockedSpinners().Count / (float)GameManager.Instance.spinnerMarketList.products.Count);
+        store2SkinsSliderFill.fillAmount = (float)DataManager.Instance.GetAllUnlockedSpinners().Count / GameManager.Instance.spinnerMarketList.products.Count;
         store2SkinsSliderText.text = DataManager.Instance.GetAllUnlockedSpinners().Count.ToString() + "/" + GameManager.Instance.spinnerMarketList.products.Count.ToString();
     }
 
@@ -1591,7 +1577,7 @@ public class MenuManager : Singleton<MenuManager>, IManager
     public void OnNoAdsButtonPressed()
     {
         Debug.Log("MenuManager+===========OnNoAdsButtonPressed");
-        Debug.Log(UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.name + "---------------");
+        Debug.Log(EventSystem.current.currentSelectedGameObject.name + "---------------");
         PurchaseManager.Instance.BuyNoAds();
     }
 
@@ -1657,8 +1643,8 @@ public class MenuManager : Singleton<MenuManager>, IManager
     public void OpenTournamentCanvas()
     {
         Debug.Log("MenuManager+===========OpenTournamentCanvas");
-        Debug.Log(UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.name + "============______________");
-        Debug.LogError(UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.name + "WWWW");
+        Debug.Log(EventSystem.current.currentSelectedGameObject.name + "============______________");
+        Debug.LogError(EventSystem.current.currentSelectedGameObject.name + "WWWW");
         tournamentCanvas.gameObject.SetActive(true);
         tournamentCanvas.alpha = 1;
     }
@@ -1672,7 +1658,7 @@ public class MenuManager : Singleton<MenuManager>, IManager
     public void OnTournamentNoAdsRewardButton()
     {
         Debug.Log("MenuManager+===========OnTournamentNoAdsRewardButton");
-        Debug.LogError("1" + UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.name);
+        Debug.LogError("1" + EventSystem.current.currentSelectedGameObject.name);
         DataManager.Instance.SetTournamentData(null, null, null, false, false, 4);
         TournamentManager.Instance.Init();
     }
@@ -1680,7 +1666,7 @@ public class MenuManager : Singleton<MenuManager>, IManager
     public void OnTournamentCollectButtonPressed()
     {
         Debug.Log("MenuManager+===========OnTournamentCollectButtonPressed");
-        Debug.LogError("2" + UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.name);
+        Debug.LogError("2" + EventSystem.current.currentSelectedGameObject.name);
         // The reward is a random entry of the coin table. The table must not be empty.
         int randomIndex = UnityEngine.Random.Range(0, TournamentManager.Instance.possibleCoinsArrray.Length);
         int earnedCoins = TournamentManager.Instance.possibleCoinsArrray[randomIndex];
@@ -1694,7 +1680,7 @@ public class MenuManager : Singleton<MenuManager>, IManager
     public void OnTournamentPopUpOkButtonPressed()
     {
         Debug.Log("MenuManager+===========OnTournamentPopUpOkButtonPressed");
-        Debug.LogError("3" + UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.name);
+        Debug.LogError("3" + EventSystem.current.currentSelectedGameObject.name);
         // This is where the tournament reward is saved.
         DataManager.Instance.SetCoinCount(CoinCount);
         DataManager.Instance.SetTournamentData(null, null, null, true, null, null, null, null, true);
@@ -1910,22 +1896,22 @@ public class MenuManager : Singleton<MenuManager>, IManager
     {
         Debug.Log("MenuManager+===========China");
         // GameObject.Find only sees active objects, and it throws if either name is missing.
-        UnityEngine.GameObject.Find("play_button_holder").transform.GetChild(1).GetComponentInChildren<UnityEngine.UI.Text>().text = "开始";
-        UnityEngine.GameObject.Find("skins_button").GetComponentInChildren<UnityEngine.UI.Text>().text = "皮肤";
+        GameObject.Find("play_button_holder").transform.GetChild(1).GetComponentInChildren<Text>().text = "开始";
+        GameObject.Find("skins_button").GetComponentInChildren<Text>().text = "皮肤";
     }
 
     GameObject[] obj;
     public void Test()
     {
         Debug.Log("MenuManager+===========test");
-        obj = FindObjectsOfType(typeof(GameObject)) as GameObject[];
+        obj = FindObjectsOfType<GameObject>();
         foreach (GameObject t in obj)
         {
-            Text text = t.gameObject.GetComponent<Text>();
+            Text text = t.GetComponent<Text>();
             if (text != null && text.text == "Skins")
             {
                 Debug.LogError(t.transform.parent.name);
-                Debug.LogError(t.gameObject.name);
+                Debug.LogError(t.name);
             }
         }
     }
@@ -1941,16 +1927,15 @@ public class MenuManager : Singleton<MenuManager>, IManager
 
         // FindObjectsOfType returns only active objects, so these two buttons are hidden only if
         // they are active when Start runs.
-        var newTs = FindObjectsOfType<GameObject>();
-        foreach (var len in newTs)
+        foreach (GameObject item in FindObjectsOfType<GameObject>())
         {
-            if ("settings_button" == len.name)
+            if ("settings_button" == item.name)
             {
-                len.gameObject.SetActive(false);
+                item.SetActive(false);
             }
-            if ("tournament_button" == len.name)
+            if ("tournament_button" == item.name)
             {
-                len.gameObject.SetActive(false);
+                item.SetActive(false);
             }
         }
     }
